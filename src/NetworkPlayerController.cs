@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class NetworkPlayerController : PlayerController
+{
+
+    void Start()
+    {
+    }
+
+    void UNetVersion()
+    {
+
+    }
+
+    /// <summary>
+    /// Adds no state of its own; the dirty flag comes only from PlayerController.
+    /// </summary>
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        bool syncVar = false;
+
+        syncVar |= base.OnSerialize(writer, forceAll);
+
+        return syncVar;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        base.OnDeserialize(reader, initialState);
+    }
+}
