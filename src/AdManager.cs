@@ -294,8 +294,8 @@ public class AdManager : MonoBehaviour
 	{
 		MyAnalytics.LogSuccess("RewardingCoins");
 		GameController.instance.sound.PlaySfx(SFX.goldreward);
-		// Adds the ad reward and saves, then SaveCoins saves once more.
-		GameController.instance.resource.AddCoin(Definitions.kAdRewardCoin, save:true);
+		// Adds the ad reward, shaking the menu coins, then saves the coins.
+		GameController.instance.resource.AddCoin(Definitions.kAdRewardCoin, reward:true);
 		GameController.instance.resource.SaveCoins();
 	}
 	

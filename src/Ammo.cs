@@ -189,7 +189,7 @@ public class Ammo : NetworkBehaviour {
 				// Pool id 11 hits without shock; every other projectile shocks.
 				bool doShock = (ammoPoolId == 11) ? false : true;
 
-				other.GetComponent<ObjectEntity>().TakeDamage(damage, causer:null, doShock:doShock);
+				other.GetComponent<ObjectEntity>().TakeDamage(damage, attacker:null, forceAttack:doShock);
 				Remove();
 			}
 		}	

@@ -65,7 +65,7 @@ public class ChestDrop : MonoBehaviour {
 		float dayFactor = 0.0f;
 		int day = GameController.instance.timeController.Day;
 
-		// Later days shift odds from potions to gems: day 15+ gives gems for val ≥ 0.955, i.e.
+		// Later days shift odds from coins to gems: day 15+ gives gems for val ≥ 0.955, i.e.
 		// 4.5% instead of 2.5%.
 		if (day >= 15) {
 			dayFactor = 0.02f;
@@ -88,7 +88,7 @@ public class ChestDrop : MonoBehaviour {
 			float val = Random.value;
 			
 			// Odds per item: wood 20%, stone 20%, bark 12.5%, gold 12.5%, special 5%, the rest
-			// potion or gems.
+			// coins or gems.
 			if (val < 0.2f) {
 				item.Drop(Resource.WOOD, myTransform.position);
 			} else if (val < 0.4f) {
@@ -100,9 +100,9 @@ public class ChestDrop : MonoBehaviour {
 			} else if (val < 0.7f) {
 				item.Drop(Resource.SPECIAL, myTransform.position);
 			} else if (val < (0.975f - dayFactor)) {
-				item.Drop(Resource.BARK, myTransform.position, doPotion:true);
+				item.Drop(Resource.BARK, myTransform.position, coin:true);
 			} else {
-				item.Drop(Resource.BARK, myTransform.position, doGems:true);
+				item.Drop(Resource.BARK, myTransform.position, gem:true);
 			}
 
 			// 80 items at 0.025 s spread the burst over about 2 seconds.

@@ -61,7 +61,7 @@ public class CoinSlot : MonoBehaviour
 			if (GameController.instance.resource.Gems > 0) {
 				GameController.instance.sound.PlaySfx(SFX.gem);
 				GameController.instance.resource.AddGems(-1);
-				GameController.instance.resource.AddCoin(150, save:false);
+				GameController.instance.resource.AddCoin(150, reward:false);
 				GameController.instance.resource.SaveCoins();
 				MyAnalytics.LogGemExchange(GameController.instance.resource.Coins, GameController.instance.resource.Gems);
 			} else {
@@ -71,7 +71,7 @@ public class CoinSlot : MonoBehaviour
 			if (GameController.instance.resource.Coins >= 500) {
 				GameController.instance.sound.PlaySfx(SFX.gem);
 				GameController.instance.resource.AddGems(1);
-				GameController.instance.resource.AddCoin(-500, save:false);
+				GameController.instance.resource.AddCoin(-500, reward:false);
 				GameController.instance.resource.SaveCoins();
 			
 				MyAnalytics.LogGemExchange(GameController.instance.resource.Coins, GameController.instance.resource.Gems);

@@ -119,6 +119,15 @@ public partial class MyNetworkManager : NetworkManager {
     }
 
     /// <summary>
+    /// Lists a two-player match named after the chat name; the base OnMatchCreate hosts it.
+    /// </summary>
+    void StartInternetHost()
+    {
+        server = true;
+        networkMatch.CreateMatch(GameController.instance.chat.Username, 2, true, "", OnMatchCreate);
+    }
+
+    /// <summary>
     /// The coin check only gates the search here; nothing in this method deducts onlineCost.
     /// </summary>
     public void PlayOnlineGame()

@@ -261,6 +261,19 @@ public class ResourceNode : NetworkBehaviour
         }
     }
 
+    // The setters UNet generates for the [SyncVar] fields; a client runs the hook itself.
+    public ResourceNodeType Networktype
+    {
+        get { return type; }
+        set
+        {
+            if (!isServer && !syncVarHookGuard) { syncVarHookGuard = true; TypeSet(value); syncVarHookGuard = false; }
+            SetSyncVar(value, ref type, 1u);
+        }
+    }
+
+    public int NetworkHP { get { return HP; } set { SetSyncVar(value, ref HP, 2u); } }
+
     void TypeSet(ResourceNodeType type)
     {
         // Only clients apply the visuals here; the server and single player have already set them

@@ -1,0 +1,8 @@
+public enum Resource
+{
+	WOOD,
+	STONE,
+	BARK,
+	GOLD,
+	SPECIAL
+}

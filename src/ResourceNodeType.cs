@@ -1,0 +1,7 @@
+public enum ResourceNodeType
+{
+	NONE,
+	TREE,
+	ROCK,
+	GOLD
+}

@@ -1,0 +1,5 @@
+namespace rds {
+	public interface IRDSObjectCreator {
+		IRDSObject rdsCreateInstance();
+	}
+}
