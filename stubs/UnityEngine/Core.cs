@@ -251,7 +251,9 @@ namespace UnityEngine
 				newParent.children.Add(this);
 			if (worldPositionStays)
 				position = world;
-			if (owner.isPrefab || (newParent != null && newParent.owner.isPrefab))
+			if (newParent != null && newParent.owner.isPrefab)
+				Engine.Prefab(owner);
+			if (owner.isPrefab)
 				return;
 			if (was && !owner.activeInHierarchy)
 				Engine.Deactivated(owner);

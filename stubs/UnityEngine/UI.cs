@@ -127,8 +127,15 @@ namespace UnityEngine.UI
 	public class InputField : Behaviour
 	{
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
-		public string text = "";
+		[SerializeField] string m_Text = "";
+		public Text textComponent;
 		public SubmitEvent onEndEdit = new SubmitEvent();
+		// What the field holds, shown by its text component.
+		public string text
+		{
+			get => m_Text;
+			set { m_Text = value; if (textComponent != null) textComponent.text = value; }
+		}
 		// Host side: types the text and ends the edit.
 		public void Type(string value) { text = value; onEndEdit.Invoke(value); }
 	}
