@@ -1,5 +1,6 @@
 // What the screen shows, printed by the host's "print" line: the active texts with their objects,
-// the sound, and the world (the player with its HP, nodes, items, monsters, traps).
+// the sound, and the world (the player with its HP, nodes, items, monsters, traps, the house with
+// its shown upgrades, the traps' missiles, lightning and explosions).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -34,6 +35,10 @@ public static class Report
 			Console.WriteLine("monster " + unit.Title + " hp " + unit.CurrentHP + " at " + Position(unit.transform));
 		foreach (var trap in UnityEngine.Object.FindObjectsOfType<TrapItem>())
 			Console.WriteLine("trap " + gc.craft.Trap(trap.Id).name + " hp " + trap.CurrentHP + " at " + Position(trap.transform));
+		var house = UnityEngine.Object.FindObjectOfType<House>();
+		Console.WriteLine("house at " + Position(house.transform) + string.Concat(house.upgrades.Where(u => u.activeSelf).Select(u => ", " + u.name)));
+		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "Missile(Clone)" || t.name == "Lightning(Clone)" || t.name == "Explosion(Clone)"))
+			Console.WriteLine("effect " + t.name.Replace("(Clone)", "") + " at " + Position(t));
 	}
 
 	static string Position(Transform t)
