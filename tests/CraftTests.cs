@@ -1,0 +1,180 @@
+// Jobs 8 to 10 (craft traps, upgrades, the house) played through the example host, from run saves the game wrote.
+using Xunit;
+
+public class CraftTests
+{
+	/// <summary>A run save written by a first host run, with the stock of wood, stone, bark, gold and special,
+	/// the coins and the player's HP set in it; then a run that plays the given lines and quits.</summary>
+	static string Data(int[] stock, int coins = 0, int hp = 100, params string[] lines)
+	{
+		string data = Game.NewData();
+		Game.Run(data, "tap StartButton", "quit");
+		Put(data, "run.es2", "resources", 4, stock);
+		Put(data, "persist.es2", "resources_coins", 0, coins);
+		Put(data, "run.es2", "player_currentHP", 0, hp);
+		if (lines.Length > 0)
+			Game.Run(data, lines.Prepend("tap StartButton").Append("quit").ToArray());
+		return data;
+	}
+
+	/// <summary>The tags of an Easy Save file: a count, then each name with its length and bytes.</summary>
+	static Dictionary<string, byte[]> Tags(string path)
+	{
+		var tags = new Dictionary<string, byte[]>();
+		using var r = new BinaryReader(File.OpenRead(path));
+		for (int n = r.ReadInt32(); n > 0; n--)
+			tags[r.ReadString()] = r.ReadBytes(r.ReadInt32());
+		return tags;
+	}
+
+	static int Saved(string data, string file, string tag, int at) => BitConverter.ToInt32(Tags(Path.Combine(data, file))[tag], at);
+
+	static void Put(string data, string file, string tag, int at, params int[] values)
+	{
+		string path = Path.Combine(data, file);
+		var tags = Tags(path);
+		for (int i = 0; i < values.Length; i++)
+			BitConverter.GetBytes(values[i]).CopyTo(tags[tag], at + 4 * i);
+		using var w = new BinaryWriter(File.Create(path));
+		w.Write(tags.Count);
+		foreach (var t in tags)
+		{
+			w.Write(t.Key);
+			w.Write(t.Value.Length);
+			w.Write(t.Value);
+		}
+	}
+
+	static string[] Craft(params int[] buttons) => buttons.SelectMany(n => new[] { "tap CraftButton#" + n, "tap CraftYes" }).ToArray();
+
+	/// <summary>The lines of the given print (from 1, or ^1 for the last) that start with the given words.</summary>
+	static string[] Shown(string output, Index print, string start) => output.Split("> print")[print].Split('\n')
+		.Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(start, StringComparison.Ordinal)).ToArray();
+
+	static int Stock(string output, Index print, Resource r) => int.Parse(Shown(output, print, "text ResourceElementCount")[(int)r].Split(": ")[1]);
+
+	[Fact]
+	public void CraftedTrapsAct()
+	{
+		string data = Data(new[] { 100, 100, 100, 100, 100 }, hp: 50);
+		var lines = new List<string> { "tap StartButton", "tap CraftButton#1", "print", "tap CraftYes" };
+		lines.AddRange(Craft(10));
+		lines.AddRange(new[] { "wait 6", "tap CraftButton#12", "print", "tap CraftNo" });
+		lines.AddRange(Craft(6, 11).Append("wait 140").Concat(Craft(9)));
+		for (int i = 0; i < 80; i++)
+			lines.AddRange(new[] { "wait 0.5", "print" });
+		string output = Game.Run(data, lines.ToArray());
+
+		Assert.Equal(new[] { "text CraftName: Fireplace", "text CraftCost: WOOD 10 | " }, Shown(output, 1, "text CraftN").Concat(Shown(output, 1, "text CraftC")));
+		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Furnace hp 30 at 10.0 1.0" }, Shown(output, 2, "trap"));
+		Assert.Equal(90, Stock(output, 2, Resource.WOOD));
+		Assert.Equal(70, Stock(output, 2, Resource.STONE));
+		Assert.Contains("player hp 56/100 at 10.0 1.0", Shown(output, 2, "player"));
+		Assert.Contains("text CraftName: Gold Wall", Shown(output, 2, "text CraftName"));
+		Assert.Contains("effect Missile at", output);
+		Assert.True(Shown(output, ^1, "effect Lightning").Length >= 2);
+		Assert.DoesNotContain("hp 30 ", Assert.Single(Shown(output, ^1, "trap Machine Gun")));
+	}
+
+	[Fact]
+	public void TrapKindsFollowTheirCraftableAndCraftingNeedsTheStock()
+	{
+		string data = Data(new[] { 25, 30, 0, 20, 5 });
+		string output = Game.Run(data, Craft(1, 2, 6, 11).Concat(Craft(6)).Prepend("tap StartButton").Concat(new[] { "wait 5", "print", "wait 116", "print" }).ToArray());
+		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0",
+			"trap Missile Launcher hp 20 at 10.0 1.0" }, Shown(output, 1, "trap"));
+		Assert.Equal(new[] { "text CraftName: Machine Gun" }, Shown(output, 1, "text CraftName"));
+		Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Enum.GetValues<Resource>().Select(r => Stock(output, 1, r)));
+		Assert.Equal(new[] { "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0", "trap Missile Launcher hp 20 at 10.0 1.0" }, Shown(output, 2, "trap"));
+	}
+
+	[Fact]
+	public void GunOutOfAmmoReloadsWithGold()
+	{
+		string data = Data(new[] { 0, 10, 0, 9, 0 }, lines: Craft(6));
+		Put(data, "run.es2", "crafted", 24, 0);
+		string output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "quit");
+		Assert.Contains("trap Machine Gun hp 0 at 10.0 1.0", Shown(output, 1, "trap"));
+		Assert.Equal(4, Stock(output, 1, Resource.GOLD));
+		Put(data, "run.es2", "resources", 16, 5);
+		output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "tap ReloadButton5");
+		Assert.Contains("trap Machine Gun hp 30 at 10.0 1.0", Shown(output, 1, "trap"));
+		Assert.Equal(1, Stock(output, 1, Resource.GOLD));
+		Assert.Contains("no active object named ReloadButton5", output);
+	}
+
+	[Fact]
+	public void TrapsTakeDamageAndDieWithTheirAnimation()
+	{
+		string data = Data(new[] { 15, 0, 0, 0, 0 }, lines: Craft(2));
+		Put(data, "run.es2", "crafted", 24, 5);
+		string output = Game.Run(data, "tap StartButton", "wait 170", "print");
+		Assert.Empty(Shown(output, 1, "trap"));
+		Assert.Contains("effect Explosion at 10.0 1.0", Shown(output, 1, "effect"));
+	}
+
+	[Fact]
+	public void UpgradesRaiseLevels()
+	{
+		string data = Data(new[] { 15, 0, 0, 100, 0 }, lines: Craft(2));
+		string output = Game.Run(data, "tap StartButton", "tap UpgradeHP", "print", "tap UpgradeYes", "tap UpgradeWeapon", "tap UpgradeYes", "tap UpgradeAxe",
+			"tap UpgradeYes", "tap TrapUpgrade#2", "tap UpgradeYes", "print", "quit");
+		Assert.Equal(new[] { "text UpgradeLevel: Level 2", "text UpgradePrice: GOLD 5" }, Shown(output, 1, "text UpgradeLevel:").Concat(Shown(output, 1, "text UpgradePrice")));
+		Assert.Equal(new[] { "text UpgradeHPLevel: Level 2", "text UpgradeWeaponLevel: Level 2", "text UpgradeAxeLevel: Level 2", "text UpgradePickaxeLevel: Level 1" },
+			Shown(output, 2, "text Upgrade"));
+		Assert.Single(Shown(output, 2, "text TrapUpgradeLevel: Level 2"));
+		Assert.Single(Shown(output, 2, "text CraftButtonLevel: Level 2"));
+		Assert.Contains("player hp 100/120 at 10.0 1.0", Shown(output, 2, "player"));
+		Assert.Equal(80, Stock(output, 2, Resource.GOLD));
+		Assert.Equal(new[] { 1, 1, 1, 0, 0, 1, 0 }, Enumerable.Range(0, 7).Select(i => Saved(data, "run.es2", "upgrades", 4 + 4 * i)));
+		Assert.Equal(3, Saved(data, "run.es2", "player_damage", 0));
+		Assert.Equal(2, Saved(data, "run.es2", "crafted", 32));
+	}
+
+	[Fact]
+	public void UpgradeNeedsGoldAndStopsAtTheTop()
+	{
+		string data = Data(new[] { 0, 0, 0, 159, 0 });
+		var lines = Enumerable.Repeat(new[] { "tap UpgradeHP", "tap UpgradeYes" }, 5).SelectMany(l => l).Prepend("tap StartButton");
+		string output = Game.Run(data, lines.Concat(new[] { "tap UpgradeHP", "print", "tap UpgradeAxe", "tap UpgradeYes", "print" }).ToArray());
+		Assert.Empty(Shown(output, 1, "text UpgradePrice"));
+		Assert.Contains("text UpgradeHPLevel: Level 6", Shown(output, 1, "text UpgradeHP"));
+		Assert.Contains("player hp 100/200 at 10.0 1.0", Shown(output, 1, "player"));
+		Assert.Equal(new[] { "text UpgradePrice: GOLD 5" }, Shown(output, 2, "text UpgradePrice"));
+		Assert.Contains("text UpgradeAxeLevel: Level 1", Shown(output, 2, "text UpgradeAxe"));
+		Assert.Equal(4, Stock(output, 2, Resource.GOLD));
+	}
+
+	static readonly string[] toHouse = { "tap StartButton", "press RightButton", "wait 2.7", "release RightButton", "wait 0.5" };
+
+	[Fact]
+	public void HouseUpgradesWithCoinsAndHeals()
+	{
+		string data = Data(new int[5], 650, 50);
+		string output = Game.Run(data, toHouse.Concat(new[] { "print", "tap HouseUpgradeButton", "wait 12", "print", "quit" }).ToArray());
+		Assert.Equal(new[] { "text HouseUpgradeText: UPGRADE |  100<sprite=4>" }, Shown(output, 1, "text HouseUpgradeText"));
+		Assert.Equal(new[] { "house at 24.0 1.5" }, Shown(output, 1, "house"));
+		Assert.Equal(new[] { "text CoinText: 550" }, Shown(output, 2, "text CoinText"));
+		Assert.Equal(new[] { "text HouseUpgradeText: UPGRADE |  500<sprite=4>" }, Shown(output, 2, "text HouseUpgradeText"));
+		Assert.Equal(new[] { "house at 24.0 1.6, HouseStage1" }, Shown(output, 2, "house"));
+		Assert.Contains("player hp 52/100", Shown(output, 2, "player")[0]);
+		Assert.Equal(1, Saved(data, "persist.es2", "housing", 0));
+		Assert.Equal(550, Saved(data, "persist.es2", "resources_coins", 0));
+	}
+
+	[Fact]
+	public void HouseNeedsTheCoinsAndStopsAtTheLastStage()
+	{
+		string data = Data(new int[5], 600);
+		string output = Game.Run(data, toHouse.Concat(new[] { "tap HouseUpgradeButton", "tap HouseUpgradeButton", "tap HouseUpgradeButton", "print", "quit" }).ToArray());
+		Assert.Equal(new[] { "text CoinText: 0" }, Shown(output, 1, "text CoinText"));
+		Assert.Equal(new[] { "house at 24.0 1.8, HouseStage1, HouseStage2" }, Shown(output, 1, "house"));
+		Put(data, "persist.es2", "resources_coins", 0, 2500);
+		output = Game.Run(data, "tap StartButton", "wait 1", "press LeftButton", "wait 0.5", "release LeftButton", "press RightButton", "wait 0.5",
+			"release RightButton", "tap HouseUpgradeButton", "tap HouseUpgradeButton", "print");
+		Assert.Equal(new[] { "house at 24.0 2.0, HouseStage1, HouseStage2, HouseStage3" }, Shown(output, 1, "house"));
+		Assert.Equal(new[] { "text CoinText: 0" }, Shown(output, 1, "text CoinText"));
+		Assert.Contains("no active object named HouseUpgradeButton", output);
+		Assert.Equal(3, Saved(data, "persist.es2", "housing", 0));
+	}
+}
