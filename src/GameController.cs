@@ -176,7 +176,8 @@ public class GameController : MonoBehaviour
 		enemyController.Reset();
 		craft.Reset();
 		upgrade.Reset();
-		player.Reset();
+		if (player != null)
+			player.Reset();
 	}
 
 	public void GameOver()
