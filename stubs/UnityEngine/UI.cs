@@ -52,8 +52,8 @@ namespace UnityEngine.Events
 				MethodInfo m = null;
 				for (Type t = c.target.GetType(); m == null && t != null; t = t.BaseType)
 					m = t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly)
-						.FirstOrDefault(x => x.Name == c.method && x.GetParameters().Length == args.Length);
-				m.Invoke(c.target, args);
+						.FirstOrDefault(x => x.Name == c.method && (x.GetParameters().Length == args.Length || c.kind == 0 && x.GetParameters().Length == 0));
+				m.Invoke(c.target, m.GetParameters().Length == args.Length ? args : new object[0]);
 			}
 		}
 	}
