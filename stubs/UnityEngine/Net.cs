@@ -30,7 +30,7 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone => task.IsCompleted;
-		public override bool keepWaiting => !isDone;
+		public override bool keepWaiting => !task.Wait(10000); // frames run faster than real time: a reply is awaited in the frame
 		public WWW(string url) { task = Run(url, null); }
 		public WWW(string url, WWWForm form) { task = Run(url, form); }
 
