@@ -1,5 +1,5 @@
 // What the screen shows, printed by the host's "print" line: the active texts with their objects,
-// the sound, and the world (the player with its HP, nodes, items, monsters, traps).
+// the shop's preview, the sound, and the world (the player with its HP, nodes, items, monsters, traps, the chest).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -16,6 +16,9 @@ public static class Report
 		foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
 			if (t.text.Length > 0)
 				Console.WriteLine("text " + t.name + ": " + t.text);
+		foreach (var i in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>())
+			if (i.name.StartsWith("Preview"))
+				Console.WriteLine("image " + i.name + ": " + i.sprite.name);
 		var gc = GameController.instance;
 		Console.WriteLine("sound " + (gc.sound.SoundOn ? "on" : "off") + ", music " + string.Join(" ",
 			UnityEngine.Object.FindObjectsOfType<InMusicGroup>().Where(InAudio.Music.IsPlaying).Select(m => m.name)) + ", quality " + QualitySettings.GetQualityLevel());
@@ -34,6 +37,8 @@ public static class Report
 			Console.WriteLine("monster " + unit.Title + " hp " + unit.CurrentHP + " at " + Position(unit.transform));
 		foreach (var trap in UnityEngine.Object.FindObjectsOfType<TrapItem>())
 			Console.WriteLine("trap " + gc.craft.Trap(trap.Id).name + " hp " + trap.CurrentHP + " at " + Position(trap.transform));
+		foreach (var chest in UnityEngine.Object.FindObjectsOfType<ChestDrop>())
+			Console.WriteLine("chest " + chest.GetComponent<Animator>().state + " at " + Position(chest.transform));
 	}
 
 	static string Position(Transform t)
