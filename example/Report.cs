@@ -1,6 +1,6 @@
 // What the screen shows, printed by the host's "print" line: the active texts with their objects,
-// the sound, and the world (the player with its HP, nodes, items, monsters, traps, the house with
-// its shown upgrades, the traps' missiles, lightning and explosions).
+// the shop's preview, the sound, and the world (the player with its HP, nodes, items, monsters, traps,
+// the house with its shown upgrades, the traps' missiles, lightning and explosions, the chest).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -17,6 +17,9 @@ public static class Report
 		foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
 			if (t.text.Length > 0)
 				Console.WriteLine("text " + t.name + ": " + t.text);
+		foreach (var i in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Image>())
+			if (i.name.StartsWith("Preview"))
+				Console.WriteLine("image " + i.name + ": " + i.sprite.name);
 		var gc = GameController.instance;
 		Console.WriteLine("sound " + (gc.sound.SoundOn ? "on" : "off") + ", music " + string.Join(" ",
 			UnityEngine.Object.FindObjectsOfType<InMusicGroup>().Where(InAudio.Music.IsPlaying).Select(m => m.name)) + ", quality " + QualitySettings.GetQualityLevel());
@@ -39,6 +42,8 @@ public static class Report
 		Console.WriteLine("house at " + Position(house.transform) + string.Concat(house.upgrades.Where(u => u.activeSelf).Select(u => ", " + u.name)));
 		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "Missile(Clone)" || t.name == "Lightning(Clone)" || t.name == "Explosion(Clone)"))
 			Console.WriteLine("effect " + t.name.Replace("(Clone)", "") + " at " + Position(t));
+		foreach (var chest in UnityEngine.Object.FindObjectsOfType<ChestDrop>())
+			Console.WriteLine("chest " + chest.GetComponent<Animator>().state + " at " + Position(chest.transform));
 	}
 
 	static string Position(Transform t)
