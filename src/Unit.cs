@@ -559,7 +559,7 @@ public class Unit : ObjectEntity
 		myTransform.position = Vector3.zero;
 		hpBar.transform.position = Vector3.zero;
 		myCollider.enabled = false;
-		ec.Remove (gameObject, id, pool);
+		GameController.instance.enemyController.Remove (gameObject, id, pool);
 	}
 
 	void OnTriggerEnter2D (Collider2D other)
