@@ -95,7 +95,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (live && !Engine.loading && c is Behaviour b)
-				Engine.Wake(b);
+				Engine.Wake(new[] { b });
 			return c;
 		}
 
@@ -331,19 +331,7 @@ namespace UnityEngine
 		public static void StartScene()
 		{
 			loading = false;
-			var all = Scene().Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
-			foreach (var b in all)
-				if (!b.awoken && !b.destroyed)
-				{
-					b.awoken = true;
-					Call(b, "Awake");
-				}
-			foreach (var b in all)
-				if (b.enabledValue && !b.enabledCalled && b.owner.live)
-				{
-					b.enabledCalled = true;
-					Call(b, "OnEnable");
-				}
+			Wake(Behaviours());
 		}
 
 		public static void OnFrame(Action<float> tick) { frameCallbacks.Add(tick); }
@@ -374,25 +362,9 @@ namespace UnityEngine
 		}
 		static List<Behaviour> Behaviours() { return Scene().Where(g => g.live).SelectMany(g => g.components.OfType<Behaviour>()).ToList(); }
 
-		internal static void Wake(Behaviour b)
+		/// <summary>Awake for those not yet awake, then OnEnable for the enabled ones, while their objects are active.</summary>
+		internal static void Wake(IList<Behaviour> list)
 		{
-			if (!b.awoken)
-			{
-				b.awoken = true;
-				Call(b, "Awake");
-			}
-			if (b.enabledValue && !b.enabledCalled && b.owner.live)
-			{
-				b.enabledCalled = true;
-				Call(b, "OnEnable");
-			}
-		}
-
-		internal static void Activated(GameObject go)
-		{
-			if (loading || cloning > 0 || go.isPrefab)
-				return;
-			var list = go.GetComponentsInChildren<Behaviour>();
 			foreach (var b in list)
 				if (!b.awoken && b.owner.live)
 				{
@@ -405,6 +377,12 @@ namespace UnityEngine
 					b.enabledCalled = true;
 					Call(b, "OnEnable");
 				}
+		}
+
+		internal static void Activated(GameObject go)
+		{
+			if (!loading && cloning == 0 && !go.isPrefab)
+				Wake(go.GetComponentsInChildren<Behaviour>());
 		}
 
 		internal static void Deactivated(GameObject go)
