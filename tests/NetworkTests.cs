@@ -9,15 +9,15 @@ public class NetworkTests
 	{
 		string data = Game.NewData();
 		string output = Game.Run(data, "tap MultiplayerButton", "tap LANButton", "tap HostButton", "wait 1", "print", "tap DisconnectButton", "print",
-			"type IPInput 10.0.0.7", "tap JoinButton", "print");
+			"type IPInput 127.0.0.7", "tap JoinButton", "print");
 		string[] prints = output.Split("> print");
 		Assert.Contains("state playing multiplayer", prints[1]);
 		Assert.Contains("state menu", prints[2]);
 		Assert.Equal(new[] { "text ServerIP: Disconnected from server" }, Game.Shown(output, "text ServerIP"));
 		Assert.Equal(new[] { "state menu" }, Game.Shown(output, "state"));
-		Assert.Contains("\"LANIP\":\"s10.0.0.7\"", SettingsTests.Prefs(data));
+		Assert.Contains("\"LANIP\":\"s127.0.0.7\"", SettingsTests.Prefs(data));
 		output = Game.Run(data, "tap MultiplayerButton", "print");
-		Assert.Equal(new[] { "text IPText: 10.0.0.7" }, Game.Shown(output, "text IPText"));
+		Assert.Equal(new[] { "text IPText: 127.0.0.7" }, Game.Shown(output, "text IPText"));
 	}
 
 	[Fact]
