@@ -47,11 +47,7 @@ public class CraftTests
 
 	static string[] Craft(params int[] buttons) => buttons.SelectMany(n => new[] { "tap CraftButton#" + n, "tap CraftYes" }).ToArray();
 
-	/// <summary>The lines of the given print (from 1, or ^1 for the last) that start with the given words.</summary>
-	static string[] Shown(string output, Index print, string start) => output.Split("> print")[print].Split('\n')
-		.Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(start, StringComparison.Ordinal)).ToArray();
-
-	static int Stock(string output, Index print, Resource r) => int.Parse(Shown(output, print, "text ResourceElementCount")[(int)r].Split(": ")[1]);
+	static int Stock(string output, Index print, Resource r) => int.Parse(Game.Shown(output, print, "text ResourceElementCount")[(int)r].Split(": ")[1]);
 
 	[Fact]
 	public void CraftedTrapsAct()
@@ -65,15 +61,15 @@ public class CraftTests
 			lines.AddRange(new[] { "wait 0.5", "print" });
 		string output = Game.Run(data, lines.ToArray());
 
-		Assert.Equal(new[] { "text CraftName: Fireplace", "text CraftCost: WOOD 10 | " }, Shown(output, 1, "text CraftN").Concat(Shown(output, 1, "text CraftC")));
-		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Furnace hp 30 at 10.0 1.0" }, Shown(output, 2, "trap"));
+		Assert.Equal(new[] { "text CraftName: Fireplace", "text CraftCost: WOOD 10 | " }, Game.Shown(output, 1, "text CraftN").Concat(Game.Shown(output, 1, "text CraftC")));
+		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Furnace hp 30 at 10.0 1.0" }, Game.Shown(output, 2, "trap"));
 		Assert.Equal(90, Stock(output, 2, Resource.WOOD));
 		Assert.Equal(70, Stock(output, 2, Resource.STONE));
-		Assert.Contains("player hp 56/100 at 10.0 1.0", Shown(output, 2, "player"));
-		Assert.Contains("text CraftName: Gold Wall", Shown(output, 2, "text CraftName"));
+		Assert.Contains("player hp 56/100 at 10.0 1.0", Game.Shown(output, 2, "player"));
+		Assert.Contains("text CraftName: Gold Wall", Game.Shown(output, 2, "text CraftName"));
 		Assert.Contains("effect Missile at", output);
-		Assert.True(Shown(output, ^1, "effect Lightning").Length >= 2);
-		Assert.DoesNotContain("hp 30 ", Assert.Single(Shown(output, ^1, "trap Machine Gun")));
+		Assert.True(Game.Shown(output, ^1, "effect Lightning").Length >= 2);
+		Assert.DoesNotContain("hp 30 ", Assert.Single(Game.Shown(output, ^1, "trap Machine Gun")));
 	}
 
 	[Fact]
@@ -82,10 +78,10 @@ public class CraftTests
 		string data = Data(new[] { 25, 30, 0, 20, 5 });
 		string output = Game.Run(data, Craft(1, 2, 6, 11).Concat(Craft(6)).Prepend("tap StartButton").Concat(new[] { "wait 5", "print", "wait 116", "print" }).ToArray());
 		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0",
-			"trap Missile Launcher hp 20 at 10.0 1.0" }, Shown(output, 1, "trap"));
-		Assert.Equal(new[] { "text CraftName: Machine Gun" }, Shown(output, 1, "text CraftName"));
+			"trap Missile Launcher hp 20 at 10.0 1.0" }, Game.Shown(output, 1, "trap"));
+		Assert.Equal(new[] { "text CraftName: Machine Gun" }, Game.Shown(output, 1, "text CraftName"));
 		Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Enum.GetValues<Resource>().Select(r => Stock(output, 1, r)));
-		Assert.Equal(new[] { "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0", "trap Missile Launcher hp 20 at 10.0 1.0" }, Shown(output, 2, "trap"));
+		Assert.Equal(new[] { "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0", "trap Missile Launcher hp 20 at 10.0 1.0" }, Game.Shown(output, 2, "trap"));
 	}
 
 	[Fact]
@@ -94,11 +90,11 @@ public class CraftTests
 		string data = Data(new[] { 0, 10, 0, 9, 0 }, lines: Craft(6));
 		Put(data, "run.es2", "crafted", 24, 0);
 		string output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "quit");
-		Assert.Contains("trap Machine Gun hp 0 at 10.0 1.0", Shown(output, 1, "trap"));
+		Assert.Contains("trap Machine Gun hp 0 at 10.0 1.0", Game.Shown(output, 1, "trap"));
 		Assert.Equal(4, Stock(output, 1, Resource.GOLD));
 		Put(data, "run.es2", "resources", 16, 5);
 		output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "tap ReloadButton5");
-		Assert.Contains("trap Machine Gun hp 30 at 10.0 1.0", Shown(output, 1, "trap"));
+		Assert.Contains("trap Machine Gun hp 30 at 10.0 1.0", Game.Shown(output, 1, "trap"));
 		Assert.Equal(1, Stock(output, 1, Resource.GOLD));
 		Assert.Contains("no active object named ReloadButton5", output);
 	}
@@ -109,8 +105,8 @@ public class CraftTests
 		string data = Data(new[] { 15, 0, 0, 0, 0 }, lines: Craft(2));
 		Put(data, "run.es2", "crafted", 24, 5);
 		string output = Game.Run(data, "tap StartButton", "wait 170", "print");
-		Assert.Empty(Shown(output, 1, "trap"));
-		Assert.Contains("effect Explosion at 10.0 1.0", Shown(output, 1, "effect"));
+		Assert.Empty(Game.Shown(output, 1, "trap"));
+		Assert.Contains("effect Explosion at 10.0 1.0", Game.Shown(output, 1, "effect"));
 	}
 
 	[Fact]
@@ -119,12 +115,12 @@ public class CraftTests
 		string data = Data(new[] { 15, 0, 0, 100, 0 }, lines: Craft(2));
 		string output = Game.Run(data, "tap StartButton", "tap UpgradeHP", "print", "tap UpgradeYes", "tap UpgradeWeapon", "tap UpgradeYes", "tap UpgradeAxe",
 			"tap UpgradeYes", "tap TrapUpgrade#2", "tap UpgradeYes", "print", "quit");
-		Assert.Equal(new[] { "text UpgradeLevel: Level 2", "text UpgradePrice: GOLD 5" }, Shown(output, 1, "text UpgradeLevel:").Concat(Shown(output, 1, "text UpgradePrice")));
+		Assert.Equal(new[] { "text UpgradeLevel: Level 2", "text UpgradePrice: GOLD 5" }, Game.Shown(output, 1, "text UpgradeLevel:").Concat(Game.Shown(output, 1, "text UpgradePrice")));
 		Assert.Equal(new[] { "text UpgradeHPLevel: Level 2", "text UpgradeWeaponLevel: Level 2", "text UpgradeAxeLevel: Level 2", "text UpgradePickaxeLevel: Level 1" },
-			Shown(output, 2, "text Upgrade"));
-		Assert.Single(Shown(output, 2, "text TrapUpgradeLevel: Level 2"));
-		Assert.Single(Shown(output, 2, "text CraftButtonLevel: Level 2"));
-		Assert.Contains("player hp 100/120 at 10.0 1.0", Shown(output, 2, "player"));
+			Game.Shown(output, 2, "text Upgrade"));
+		Assert.Single(Game.Shown(output, 2, "text TrapUpgradeLevel: Level 2"));
+		Assert.Single(Game.Shown(output, 2, "text CraftButtonLevel: Level 2"));
+		Assert.Contains("player hp 100/120 at 10.0 1.0", Game.Shown(output, 2, "player"));
 		Assert.Equal(80, Stock(output, 2, Resource.GOLD));
 		Assert.Equal(new[] { 1, 1, 1, 0, 0, 1, 0 }, Enumerable.Range(0, 7).Select(i => Saved(data, "run.es2", "upgrades", 4 + 4 * i)));
 		Assert.Equal(3, Saved(data, "run.es2", "player_damage", 0));
@@ -137,11 +133,11 @@ public class CraftTests
 		string data = Data(new[] { 0, 0, 0, 159, 0 });
 		var lines = Enumerable.Repeat(new[] { "tap UpgradeHP", "tap UpgradeYes" }, 5).SelectMany(l => l).Prepend("tap StartButton");
 		string output = Game.Run(data, lines.Concat(new[] { "tap UpgradeHP", "print", "tap UpgradeAxe", "tap UpgradeYes", "print" }).ToArray());
-		Assert.Empty(Shown(output, 1, "text UpgradePrice"));
-		Assert.Contains("text UpgradeHPLevel: Level 6", Shown(output, 1, "text UpgradeHP"));
-		Assert.Contains("player hp 100/200 at 10.0 1.0", Shown(output, 1, "player"));
-		Assert.Equal(new[] { "text UpgradePrice: GOLD 5" }, Shown(output, 2, "text UpgradePrice"));
-		Assert.Contains("text UpgradeAxeLevel: Level 1", Shown(output, 2, "text UpgradeAxe"));
+		Assert.Empty(Game.Shown(output, 1, "text UpgradePrice"));
+		Assert.Contains("text UpgradeHPLevel: Level 6", Game.Shown(output, 1, "text UpgradeHP"));
+		Assert.Contains("player hp 100/200 at 10.0 1.0", Game.Shown(output, 1, "player"));
+		Assert.Equal(new[] { "text UpgradePrice: GOLD 5" }, Game.Shown(output, 2, "text UpgradePrice"));
+		Assert.Contains("text UpgradeAxeLevel: Level 1", Game.Shown(output, 2, "text UpgradeAxe"));
 		Assert.Equal(4, Stock(output, 2, Resource.GOLD));
 	}
 
@@ -152,12 +148,12 @@ public class CraftTests
 	{
 		string data = Data(new int[5], 650, 50);
 		string output = Game.Run(data, toHouse.Concat(new[] { "print", "tap HouseUpgradeButton", "wait 12", "print", "quit" }).ToArray());
-		Assert.Equal(new[] { "text HouseUpgradeText: UPGRADE |  100<sprite=4>" }, Shown(output, 1, "text HouseUpgradeText"));
-		Assert.Equal(new[] { "house at 24.0 1.5" }, Shown(output, 1, "house"));
-		Assert.Equal(new[] { "text CoinText: 550" }, Shown(output, 2, "text CoinText"));
-		Assert.Equal(new[] { "text HouseUpgradeText: UPGRADE |  500<sprite=4>" }, Shown(output, 2, "text HouseUpgradeText"));
-		Assert.Equal(new[] { "house at 24.0 1.6, HouseStage1" }, Shown(output, 2, "house"));
-		Assert.Contains("player hp 52/100", Shown(output, 2, "player")[0]);
+		Assert.Equal(new[] { "text HouseUpgradeText: UPGRADE |  100<sprite=4>" }, Game.Shown(output, 1, "text HouseUpgradeText"));
+		Assert.Equal(new[] { "house at 24.0 1.5" }, Game.Shown(output, 1, "house"));
+		Assert.Equal(new[] { "text CoinText: 550" }, Game.Shown(output, 2, "text CoinText"));
+		Assert.Equal(new[] { "text HouseUpgradeText: UPGRADE |  500<sprite=4>" }, Game.Shown(output, 2, "text HouseUpgradeText"));
+		Assert.Equal(new[] { "house at 24.0 1.6, HouseStage1" }, Game.Shown(output, 2, "house"));
+		Assert.Contains("player hp 52/100", Game.Shown(output, 2, "player")[0]);
 		Assert.Equal(1, Saved(data, "persist.es2", "housing", 0));
 		Assert.Equal(550, Saved(data, "persist.es2", "resources_coins", 0));
 	}
@@ -167,13 +163,13 @@ public class CraftTests
 	{
 		string data = Data(new int[5], 600);
 		string output = Game.Run(data, toHouse.Concat(new[] { "tap HouseUpgradeButton", "tap HouseUpgradeButton", "tap HouseUpgradeButton", "print", "quit" }).ToArray());
-		Assert.Equal(new[] { "text CoinText: 0" }, Shown(output, 1, "text CoinText"));
-		Assert.Equal(new[] { "house at 24.0 1.8, HouseStage1, HouseStage2" }, Shown(output, 1, "house"));
+		Assert.Equal(new[] { "text CoinText: 0" }, Game.Shown(output, 1, "text CoinText"));
+		Assert.Equal(new[] { "house at 24.0 1.8, HouseStage1, HouseStage2" }, Game.Shown(output, 1, "house"));
 		Put(data, "persist.es2", "resources_coins", 0, 2500);
 		output = Game.Run(data, "tap StartButton", "wait 1", "press LeftButton", "wait 0.5", "release LeftButton", "press RightButton", "wait 0.5",
 			"release RightButton", "tap HouseUpgradeButton", "tap HouseUpgradeButton", "print");
-		Assert.Equal(new[] { "house at 24.0 2.0, HouseStage1, HouseStage2, HouseStage3" }, Shown(output, 1, "house"));
-		Assert.Equal(new[] { "text CoinText: 0" }, Shown(output, 1, "text CoinText"));
+		Assert.Equal(new[] { "house at 24.0 2.0, HouseStage1, HouseStage2, HouseStage3" }, Game.Shown(output, 1, "house"));
+		Assert.Equal(new[] { "text CoinText: 0" }, Game.Shown(output, 1, "text CoinText"));
 		Assert.Contains("no active object named HouseUpgradeButton", output);
 		Assert.Equal(3, Saved(data, "persist.es2", "housing", 0));
 	}

@@ -36,9 +36,9 @@ public static class Game
 	}
 
 	/// <summary>The lines of a run's last "print" that start with the given words.</summary>
-	public static string[] Shown(string output, string start)
-	{
-		string last = output.Substring(output.LastIndexOf("> print", StringComparison.Ordinal));
-		return last.Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(start, StringComparison.Ordinal)).ToArray();
-	}
+	public static string[] Shown(string output, string start) => Shown(output, ^1, start);
+
+	/// <summary>The lines of the given print (from 1, or ^1 for the last) that start with the given words.</summary>
+	public static string[] Shown(string output, Index print, string start) => output.Split("> print")[print].Split('\n')
+		.Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(start, StringComparison.Ordinal)).ToArray();
 }

@@ -37,22 +37,17 @@ public class ShopTests
 		return data;
 	}
 
-	static string[] Print(string output, int n, string start)
-	{
-		return output.Split("> print")[n].Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith(start)).ToArray();
-	}
-
 	[Fact]
 	public void LockedSlotsBuyWithGemsUnlockedOnesEquipPreviewAndAreWorn()
 	{
 		string output = Game.Run(Wallet(0, 100), "tap ItemsButton", "tap HatSlot#3", "tap HatSlot#3", "tap ArmorSlot#4", "tap ArmorSlot#4",
 			"tap WeaponSlot#20", "print", "tap CloseItems", "tap StartButton", "print");
-		Assert.Contains("text ItemGemText: 55", Print(output, 1, "text ItemGemText"));
-		Assert.Equal(new[] { "EQUIP", "10 <sprite=5>", "EQUIPPED" }, Print(output, 1, "text HatSlotClick").Take(3).Select(l => l.Substring(19)));
-		Assert.Equal(new[] { "EQUIP", "10 <sprite=5>", "20 <sprite=5>", "EQUIPPED" }, Print(output, 1, "text ArmorSlotClick").Take(4).Select(l => l.Substring(21)));
-		Assert.Equal("text WeaponSlotClick: 120 <sprite=5>", Print(output, 1, "text WeaponSlotClick").Last());
+		Assert.Contains("text ItemGemText: 55", Game.Shown(output, 1, "text ItemGemText"));
+		Assert.Equal(new[] { "EQUIP", "10 <sprite=5>", "EQUIPPED" }, Game.Shown(output, 1, "text HatSlotClick").Take(3).Select(l => l.Substring(19)));
+		Assert.Equal(new[] { "EQUIP", "10 <sprite=5>", "20 <sprite=5>", "EQUIPPED" }, Game.Shown(output, 1, "text ArmorSlotClick").Take(4).Select(l => l.Substring(21)));
+		Assert.Equal("text WeaponSlotClick: 120 <sprite=5>", Game.Shown(output, 1, "text WeaponSlotClick").Last());
 		Assert.Equal(new[] { "image PreviewBody: armorBody3", "image PreviewArm: armorArm3", "image PreviewLLeg: armorLeg3", "image PreviewRLeg: armorLeg3",
-			"image PreviewHat: Helmet" }, Print(output, 1, "image Preview"));
+			"image PreviewHat: Helmet" }, Game.Shown(output, 1, "image Preview"));
 		Assert.StartsWith("player hp 110/110", Game.Shown(output, "player")[0]);
 	}
 
@@ -71,10 +66,10 @@ public class ShopTests
 	{
 		string output = Game.Run(Wallet(500, 0), "tap ItemsButton", "tap coinToGem", "tap coinToGem", "print",
 			"tap gemsToCoin", "tap gemsToCoin", "print", "tap CoinPackSlot");
-		Assert.Contains("text MenuCoinText: 0", Print(output, 1, "text MenuCoinText"));
-		Assert.Contains("text ItemGemText: 1", Print(output, 1, "text ItemGemText"));
-		Assert.Contains("text MenuCoinText: 150", Print(output, 2, "text MenuCoinText"));
-		Assert.Contains("text ItemGemText: 0", Print(output, 2, "text ItemGemText"));
+		Assert.Contains("text MenuCoinText: 0", Game.Shown(output, 1, "text MenuCoinText"));
+		Assert.Contains("text ItemGemText: 1", Game.Shown(output, 1, "text ItemGemText"));
+		Assert.Contains("text MenuCoinText: 150", Game.Shown(output, 2, "text MenuCoinText"));
+		Assert.Contains("text ItemGemText: 0", Game.Shown(output, 2, "text ItemGemText"));
 		Assert.Contains("Purchasing product asychronously: 'coins_2000'", output);
 	}
 
@@ -111,11 +106,11 @@ public class ShopTests
 		Es2(data, "run.es2", "time_currentday", 3, "time_seconds", 235f);
 		string output = Game.Run(data, "tap StartButton", "wait 9", "print", "tap ChestDrop", "wait 3.8", "print", "wait 1.5", "print");
 		Assert.Contains("text DayText: Day 4", output);
-		Assert.EndsWith(" 0.7", Print(output, 1, "chest  at").Single());
+		Assert.EndsWith(" 0.7", Game.Shown(output, 1, "chest  at").Single());
 		Assert.Contains("[ads] rewarded video shown", output);
-		Assert.Single(Print(output, 2, "chest ChestDropOpen at"));
-		Assert.Equal(80, Print(output, 2, "item ").Length);
-		Assert.Empty(Print(output, 3, "chest"));
+		Assert.Single(Game.Shown(output, 2, "chest ChestDropOpen at"));
+		Assert.Equal(80, Game.Shown(output, 2, "item ").Length);
+		Assert.Empty(Game.Shown(output, 3, "chest"));
 	}
 
 	[Fact]
@@ -123,7 +118,7 @@ public class ShopTests
 	{
 		string data = Game.NewData();
 		string output = Game.Run(data, "tap MonsterListButton", "print", "tap CloseMonsterList", "tap StartButton", "press AttackButton", "wait 300");
-		Assert.Equal(Enumerable.Repeat("text CardTitle: ???", 18), Print(output, 1, "text CardTitle"));
+		Assert.Equal(Enumerable.Repeat("text CardTitle: ???", 18), Game.Shown(output, 1, "text CardTitle"));
 		string[] titles = Game.Shown(Game.Run(data, "tap MonsterListButton", "print"), "text CardTitle");
 		Assert.Equal(18, titles.Length);
 		Assert.Contains(titles, t => t != "text CardTitle: ???");
