@@ -180,8 +180,13 @@ public class GameController : MonoBehaviour
 			player.Reset();
 	}
 
+	/// <summary>
+	/// Ends only a game in play; a network game's end resets its player out of the world just before.
+	/// </summary>
 	public void GameOver()
 	{
+		if (IsGameOver() && !multiplayer)
+			return;
 		hud.ShowGameover(true, score.Score);
 		social.PostHighScore(score.Score);
 		MyAnalytics.LogDead(timeController.Day.ToString(), string.Empty);
