@@ -41,7 +41,6 @@ public class FastPool
 	public void FastDestroy(GameObject go)
 	{
 		go.SetActive(false);
-		go.transform.SetParent(null);
 		if (!free.Contains(go)) free.Add(go);
 	}
 }
