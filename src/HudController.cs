@@ -380,7 +380,8 @@ public class HudController : MonoBehaviour {
 
 	void ResetSpawned()
 	{
-
+		spawned.Clear();
+		spawnNames.Clear();
 	}
 
 	public void SpawnText(string name)
