@@ -118,7 +118,7 @@ public class CraftController : MonoBehaviour
 		GameController.instance.sound.PlaySfx(SFX.craft);
 		MyAnalytics.LogCraft(selected.ToString());
 		PlayerController player = GameController.instance.player;
-		Place(selected).InitTrap(selected, player.PlayerPos, Vector3.right * player.direction);
+		Place(selected).InitTrap(selected, player.PlayerPos, Vector3.right * player.GetComponent<Player>().Facing);
 		Close();
 	}
 

@@ -84,6 +84,11 @@ public class Player : MonoBehaviour
         get { return attackSpeed; }
     }
 
+    public int Facing
+    {
+        get { return facing; }
+    }
+
     /// <summary>
     /// There is no ground collider: the body is held at the ground line and is grounded there.
     /// </summary>

@@ -53,19 +53,20 @@ public class CraftTests
 	public void CraftedTrapsAct()
 	{
 		string data = Data(new[] { 100, 100, 100, 100, 100 }, hp: 50);
-		var lines = new List<string> { "tap StartButton", "tap CraftButton#1", "print", "tap CraftYes" };
+		// Each trap goes one step in front of the player: the fireplace, then a step onto it, the furnace past it.
+		var lines = new List<string> { "tap StartButton", "tap CraftButton#1", "print", "tap CraftYes", "swipe 200 0" };
 		lines.AddRange(Craft(10));
-		lines.AddRange(new[] { "wait 6", "tap CraftButton#12", "print", "tap CraftNo" });
+		lines.AddRange(new[] { "wait 6", "tap CraftButton#12", "print", "tap CraftNo", "swipe -200 0" });
 		lines.AddRange(Craft(6, 11).Append("wait 140").Concat(Craft(9)));
-		for (int i = 0; i < 80; i++)
+		for (int i = 0; i < 110; i++)
 			lines.AddRange(new[] { "wait 0.5", "print" });
 		string output = Game.Run(data, lines.ToArray());
 
 		Assert.Equal(new[] { "text CraftName: Fireplace", "text CraftCost: WOOD 10 | " }, Game.Shown(output, 1, "text CraftN").Concat(Game.Shown(output, 1, "text CraftC")));
-		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Furnace hp 30 at 10.0 1.0" }, Game.Shown(output, 2, "trap"));
+		Assert.Equal(new[] { "trap Fireplace hp 113 at 11.0 1.0", "trap Furnace hp 30 at 12.0 1.0" }, Game.Shown(output, 2, "trap"));
 		Assert.Equal(90, Stock(output, 2, Resource.WOOD));
 		Assert.Equal(70, Stock(output, 2, Resource.STONE));
-		Assert.Contains("player hp 56/100 at 10.0 1.0", Game.Shown(output, 2, "player"));
+		Assert.Contains("player hp 56/100 at 11.0 1.0", Game.Shown(output, 2, "player"));
 		Assert.Contains("text CraftName: Gold Wall", Game.Shown(output, 2, "text CraftName"));
 		Assert.Contains("effect Missile at", output);
 		Assert.True(Game.Shown(output, ^1, "effect Lightning").Length >= 2);
@@ -77,11 +78,11 @@ public class CraftTests
 	{
 		string data = Data(new[] { 25, 30, 0, 20, 5 });
 		string output = Game.Run(data, Craft(1, 2, 6, 11).Concat(Craft(6)).Prepend("tap StartButton").Concat(new[] { "wait 5", "print", "wait 116", "print" }).ToArray());
-		Assert.Equal(new[] { "trap Fireplace hp 114 at 10.0 1.0", "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0",
-			"trap Missile Launcher hp 20 at 10.0 1.0" }, Game.Shown(output, 1, "trap"));
+		Assert.Equal(new[] { "trap Fireplace hp 114 at 11.0 1.0", "trap Wood Wall hp 20 at 11.0 1.0", "trap Machine Gun hp 30 at 11.0 1.0",
+			"trap Missile Launcher hp 20 at 11.0 1.0" }, Game.Shown(output, 1, "trap"));
 		Assert.Equal(new[] { "text CraftName: Machine Gun" }, Game.Shown(output, 1, "text CraftName"));
 		Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Enum.GetValues<Resource>().Select(r => Stock(output, 1, r)));
-		Assert.Equal(new[] { "trap Wood Wall hp 20 at 10.0 1.0", "trap Machine Gun hp 30 at 10.0 1.0", "trap Missile Launcher hp 20 at 10.0 1.0" }, Game.Shown(output, 2, "trap"));
+		Assert.Equal(new[] { "trap Wood Wall hp 20 at 11.0 1.0", "trap Machine Gun hp 30 at 11.0 1.0", "trap Missile Launcher hp 20 at 11.0 1.0" }, Game.Shown(output, 2, "trap"));
 	}
 
 	[Fact]
@@ -90,11 +91,11 @@ public class CraftTests
 		string data = Data(new[] { 0, 10, 0, 9, 0 }, lines: Craft(6));
 		Put(data, "run.es2", "crafted", 24, 0);
 		string output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "quit");
-		Assert.Contains("trap Machine Gun hp 0 at 10.0 1.0", Game.Shown(output, 1, "trap"));
+		Assert.Contains("trap Machine Gun hp 0 at 11.0 1.0", Game.Shown(output, 1, "trap"));
 		Assert.Equal(4, Stock(output, 1, Resource.GOLD));
 		Put(data, "run.es2", "resources", 16, 5);
 		output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "tap ReloadButton5");
-		Assert.Contains("trap Machine Gun hp 30 at 10.0 1.0", Game.Shown(output, 1, "trap"));
+		Assert.Contains("trap Machine Gun hp 30 at 11.0 1.0", Game.Shown(output, 1, "trap"));
 		Assert.Equal(1, Stock(output, 1, Resource.GOLD));
 		Assert.Contains("no active object named ReloadButton5", output);
 	}
@@ -102,11 +103,11 @@ public class CraftTests
 	[Fact]
 	public void TrapsTakeDamageAndDieWithTheirAnimation()
 	{
-		string data = Data(new[] { 15, 0, 0, 0, 0 }, lines: Craft(2));
+		string data = Data(new[] { 15, 0, 0, 0, 0 }, lines: Craft(2).Prepend("swipe -200 0").ToArray());
 		Put(data, "run.es2", "crafted", 24, 5);
-		string output = Game.Run(data, "tap StartButton", "wait 170", "print");
+		string output = Game.Run(data, "tap StartButton", "wait 185", "print");
 		Assert.Empty(Game.Shown(output, 1, "trap"));
-		Assert.Contains("effect Explosion at 10.0 1.0", Game.Shown(output, 1, "effect"));
+		Assert.Contains("effect Explosion at 8.0 1.0", Game.Shown(output, 1, "effect"));
 	}
 
 	[Fact]
