@@ -79,9 +79,11 @@ public class ShopTests
 		string output = Game.Run(Game.NewData(), "tap ItemsButton", "tap SpecialSlot", "tap CoinPackSlot#4", "tap RestoreButton", "print");
 		Assert.Equal(new[] { "text CoinPackSlotCoins: 10 <sprite=5>", "text CoinPackSlotCoins: 50 <sprite=5>",
 			"text CoinPackSlotCoins: 250 <sprite=5> <color=orange>BEST DEAL!</color>", "text CoinPackSlotCoins: 500 <sprite=5>" }, Game.Shown(output, "text CoinPackSlotCoins"));
-		Assert.Equal(4, Game.Shown(output, "text CoinPackSlotPrice: -").Length);
-		Assert.Contains("text CheesePrice: -", output);
-		Assert.Equal("text SpecialSlotClick: -", Game.Shown(output, "text SpecialSlotClick")[0]);
+		Assert.Equal(new[] { "text CoinPackSlotPrice: $0.99", "text CoinPackSlotPrice: $4.99", "text CoinPackSlotPrice: $19.99", "text CoinPackSlotPrice: $34.99" },
+			Game.Shown(output, "text CoinPackSlotPrice"));
+		Assert.Contains("text CheesePrice: $1.99", output);
+		Assert.Contains("text GemsPromoPrice: $4.99", output);
+		Assert.Equal("text SpecialSlotClick: $1.99", Game.Shown(output, "text SpecialSlotClick")[0]);
 		Assert.Contains("OnPurchaseFailed special_1 FailReason: PaymentDeclined", output);
 		Assert.Contains("OnPurchaseFailed coins_100000 FailReason: PaymentDeclined", output);
 		Assert.Contains("text ItemGemText: 0", output);

@@ -14,7 +14,7 @@ public class StartTests
 		Assert.Empty(Game.Shown(output, "text LoadingTipText"));
 		Assert.Contains("[analytics] Click {Button=Language_de}", output);
 		Assert.Equal(new[] { "text StartButtonText: NEUES SPIEL" }, Game.Shown(output, "text StartButtonText"));
-		foreach (string shown in new[] { "MenuCoinText: 0", "GemText: 0", "ItemGemText: 0", "CheesePrice: -" })
+		foreach (string shown in new[] { "MenuCoinText: 0", "GemText: 0", "ItemGemText: 0", "CheesePrice: $1.99" })
 			Assert.Contains("text " + shown, Game.Shown(output, "text"));
 		Assert.Equal(4, Game.Shown(output, "text CoinPackSlotPrice").Length);
 		Assert.Contains("sound on, music DayMusic", output);
