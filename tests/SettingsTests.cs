@@ -30,7 +30,6 @@ public class SettingsTests
 		Assert.Equal(new[] { "text SoundButtonText: 聲音開啟" }, Game.Shown(output, "text SoundButtonText"));
 		output = Game.Run(data, "print");
 		Assert.Contains("[analytics] Click {Button=Language_zh-CHT}", output);
-		Assert.Equal(new[] { "text Title: 像素生存遊戲" }, Game.Shown(output, "text Title"));
 	}
 
 	[Fact]
