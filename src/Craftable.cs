@@ -18,7 +18,6 @@ public class Craftable
 	public int interval;
 	public int damagePerLevel;
 	public int hpPerLevel;
-	public int intervalPerLevel;
 	public int lifeHourPerLevel;
 	public int ammoPerLevel;
 	// Listed in the furnace's craft panel instead of the main one.
@@ -37,7 +36,7 @@ public class Craftable
 
 	public int Interval
 	{
-		get { return interval + level * intervalPerLevel; }
+		get { return interval; }
 	}
 
 	public int Ammo

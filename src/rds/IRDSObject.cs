@@ -9,7 +9,6 @@ namespace rds {
 		bool rdsUnique { get; set; }
 		bool rdsAlways { get; set; }
 		bool rdsEnabled { get; set; }
-		RDSTable rdsTable { get; set; }
 
 		void OnRDSPreResultEvaluation(EventArgs e);
 		void OnRDSHit(EventArgs e);

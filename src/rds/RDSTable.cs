@@ -17,7 +17,6 @@ namespace rds {
 
 		public void AddEntry(IRDSObject entry, double probability) {
 			entry.rdsProbability = probability;
-			entry.rdsTable = this;
 			contents.Add(entry);
 		}
 

@@ -3,10 +3,7 @@ namespace rds {
 	/// Drop entry that carries a value.
 	/// </summary>
 	public class RDSValue<T> : RDSObject {
-		public T rdsValue { get; set; }
-
 		public RDSValue(T value, double probability, bool unique, bool always, bool enabled) {
-			rdsValue = value;
 			rdsProbability = probability;
 			rdsUnique = unique;
 			rdsAlways = always;
