@@ -27,7 +27,6 @@ public class CraftController : MonoBehaviour
 	List<Craftable> listed = new List<Craftable>();
 	List<TrapItem> crafted = new List<TrapItem>();
 	int selected;
-	TrapItem gunAtPlayer;
 
 	void Start()
 	{
@@ -50,15 +49,9 @@ public class CraftController : MonoBehaviour
 	void Update()
 	{
 		// A gun out of ammo shows its reload button while the player stands at it.
-		gunAtPlayer = null;
 		for (int i = 0; i < crafted.Count; i++)
 		{
-			bool at = Mathf.Abs(crafted[i].transform.position.x - GameController.instance.player.PlayerPos.x) < 1.5f;
-			crafted[i].ShowReload(at);
-			if (at && craftables[crafted[i].Id].ammoPoolId == 33)
-			{
-				gunAtPlayer = crafted[i];
-			}
+			crafted[i].ShowReload(Mathf.Abs(crafted[i].transform.position.x - GameController.instance.player.PlayerPos.x) < 1.5f);
 		}
 	}
 
@@ -149,11 +142,6 @@ public class CraftController : MonoBehaviour
 				crafted[i].Upgraded();
 			}
 		}
-	}
-
-	public void ReloadGun()
-	{
-		gunAtPlayer.ReloadGun();
 	}
 
 	public void Save()
