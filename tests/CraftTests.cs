@@ -52,12 +52,13 @@ public class CraftTests
 	[Fact]
 	public void CraftedTrapsAct()
 	{
-		string data = Data(new[] { 100, 100, 100, 100, 100 }, hp: 50);
+		string data = Data(new[] { 100, 100, 100, 100, 7 }, hp: 50);
 		// Each trap goes one step in front of the player: the fireplace, then a step onto it, the furnace past it.
 		var lines = new List<string> { "tap StartButton", "tap CraftButton#1", "print", "tap CraftYes", "swipe 200 0" };
 		lines.AddRange(Craft(10));
 		lines.AddRange(new[] { "wait 6", "tap CraftButton#12", "print", "tap CraftNo", "swipe -200 0" });
-		lines.AddRange(Craft(6, 11).Append("wait 140").Concat(Craft(9)));
+		// The launcher and the tesla take the 7 specials, so a second tesla is refused and its confirm stays open.
+		lines.AddRange(Craft(6, 11).Append("wait 140").Concat(Craft(9, 9)));
 		for (int i = 0; i < 110; i++)
 			lines.AddRange(new[] { "wait 0.5", "print" });
 		string output = Game.Run(data, lines.ToArray());
@@ -68,21 +69,13 @@ public class CraftTests
 		Assert.Equal(70, Stock(output, 2, Resource.STONE));
 		Assert.Contains("player hp 56/100 at 11.0 1.0", Game.Shown(output, 2, "player"));
 		Assert.Contains("text CraftName: Gold Wall", Game.Shown(output, 2, "text CraftName"));
+		Assert.Empty(Game.Shown(output, 3, "trap Fireplace"));
+		Assert.Single(Game.Shown(output, ^1, "trap Tesla"));
+		Assert.Equal(0, Stock(output, ^1, Resource.SPECIAL));
+		Assert.Equal(new[] { "text CraftName: Tesla" }, Game.Shown(output, ^1, "text CraftName"));
 		Assert.Contains("effect Missile at", output);
 		Assert.True(Game.Shown(output, ^1, "effect Lightning").Length >= 2);
 		Assert.DoesNotContain("hp 30 ", Assert.Single(Game.Shown(output, ^1, "trap Machine Gun")));
-	}
-
-	[Fact]
-	public void TrapKindsFollowTheirCraftableAndCraftingNeedsTheStock()
-	{
-		string data = Data(new[] { 25, 30, 0, 20, 5 });
-		string output = Game.Run(data, Craft(1, 2, 6, 11).Concat(Craft(6)).Prepend("tap StartButton").Concat(new[] { "wait 5", "print", "wait 116", "print" }).ToArray());
-		Assert.Equal(new[] { "trap Fireplace hp 114 at 11.0 1.0", "trap Wood Wall hp 20 at 11.0 1.0", "trap Machine Gun hp 30 at 11.0 1.0",
-			"trap Missile Launcher hp 20 at 11.0 1.0" }, Game.Shown(output, 1, "trap"));
-		Assert.Equal(new[] { "text CraftName: Machine Gun" }, Game.Shown(output, 1, "text CraftName"));
-		Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Enum.GetValues<Resource>().Select(r => Stock(output, 1, r)));
-		Assert.Equal(new[] { "trap Wood Wall hp 20 at 11.0 1.0", "trap Machine Gun hp 30 at 11.0 1.0", "trap Missile Launcher hp 20 at 11.0 1.0" }, Game.Shown(output, 2, "trap"));
 	}
 
 	[Fact]

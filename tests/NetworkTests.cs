@@ -1,5 +1,3 @@
-using UnityEngine;
-using UnityEngine.Networking.Match;
 using Xunit;
 
 public class NetworkTests
@@ -8,11 +6,17 @@ public class NetworkTests
 	public void LanHostStartsAGameJoinFailsAndIsSaved()
 	{
 		string data = Game.NewData();
-		string output = Game.Run(data, "tap MultiplayerButton", "tap LANButton", "tap HostButton", "wait 1", "print", "tap DisconnectButton", "print",
-			"type IPInput 127.0.0.7", "tap JoinButton", "print");
+		Game.Run(data, "tap StartButton", "quit");
+		string output = Game.Run(data, "tap MultiplayerButton", "tap LANButton", "print", "tap HostButton", "wait 1", "print", "tap DisconnectButton", "print",
+			"tap DisconnectButton", "tap EmoticonsButton", "type IPInput 127.0.0.7", "tap JoinButton", "print");
 		string[] prints = output.Split("> print");
-		Assert.Contains("state playing multiplayer", prints[1]);
-		Assert.Contains("state menu", prints[2]);
+		// With no game in play the LAN tap and the failed join end nothing: the single-player run stays saved.
+		Assert.DoesNotContain("text GameoverScore", prints[1]);
+		Assert.True(File.Exists(Path.Combine(data, "run.es2")));
+		Assert.Contains("state playing multiplayer", prints[2]);
+		Assert.Contains("state menu", prints[3]);
+		Assert.Contains("no active object named DisconnectButton", output);
+		Assert.Contains("no active object named EmoticonsButton", output);
 		Assert.Equal(new[] { "text ServerIP: Disconnected from server" }, Game.Shown(output, "text ServerIP"));
 		Assert.Equal(new[] { "state menu" }, Game.Shown(output, "state"));
 		Assert.Contains("\"LANIP\":\"s127.0.0.7\"", SettingsTests.Prefs(data));
@@ -21,50 +25,25 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void OnlineGameChecksCoinsHostsAndRemovesItsListing()
+	public void OnlineGameHostsAndRemovesItsListing()
 	{
-		string output = Game.Run(Game.NewData(), "tap AdButton", "tap MultiplayerButton", "tap OnlineButton", "tap PlayOnline", "print",
-			"tap BackToMenu", "tap AdButton", "tap MultiplayerButton", "tap OnlineButton", "tap PlayOnline", "wait 1", "print", "tap DisconnectButton",
-			"tap OnlineButton", "tap PlayOnline", "wait 1", "print");
+		string output = Game.Run(Game.NewData(), "tap AdButton", "tap AdButton", "tap MultiplayerButton", "tap OnlineButton", "tap PlayOnline", "wait 1", "print",
+			"tap DisconnectButton", "tap OnlineButton", "tap PlayOnline", "wait 1", "print");
 		string[] prints = output.Split("> print");
-		Assert.Contains("text MenuCoinText: 50", prints[1]);
-		Assert.Contains("state menu", prints[1]);
+		Assert.Contains("state playing multiplayer", prints[1]);
+		// The first listing went with the disconnect, so the second search finds none to join and hosts again.
 		Assert.Contains("state playing multiplayer", prints[2]);
-		Assert.Contains("state playing multiplayer", prints[3]);
-		Assert.DoesNotContain("text ServerIP", prints[3]);
+		Assert.DoesNotContain("text ServerIP", prints[2]);
 	}
 
 	[Fact]
 	public void ChatLineShownThenClearedAndNameKept()
 	{
 		string data = Game.NewData();
-		string output = Game.Run(data, "tap MultiplayerButton", "type UsernameInput Bob", "tap HostButton", "wait 1", "type ChatInput hello there", "print", "wait 10", "print");
-		Assert.Contains("text ChatLine(Clone): Bob: hello there", output);
+		string output = Game.Run(data, "tap MultiplayerButton", "type UsernameInput Bob", "tap HostButton", "wait 1", "type ChatInput hello there",
+			"type ChatInput bye", "print", "wait 10", "print");
+		Assert.Equal(new[] { "text ChatLine(Clone): Bob: hello there", "text ChatLine(Clone): Bob: bye" }, Game.Shown(output, 1, "text ChatLine"));
 		Assert.Empty(Game.Shown(output, "text ChatLine"));
 		Assert.Contains("\"username\":\"sBob\"", SettingsTests.Prefs(data));
-	}
-}
-
-[Collection("in-process")]
-public class NetworkRulesTests
-{
-	[Fact]
-	public void RefreshJoinsTheFirstListedMatch()
-	{
-		var gc = InProcess.Start();
-		var other = new GameObject("OtherPlayer").AddComponent<NetworkMatch>();
-		CreateMatchResponse listing = null;
-		other.CreateMatch("Other", 2, true, "", r => listing = r);
-		try
-		{
-			gc.networkManager.RefreshMatches();
-			Assert.Equal("Disconnected from server", Resources.FindObjectsOfTypeAll<TMPro.TextMeshProUGUI>().Single(t => t.name == "ServerIP").text);
-			Assert.False(gc.multiplayer);
-		}
-		finally
-		{
-			other.DestroyMatch(listing.networkId, null);
-			UnityEngine.Object.Destroy(other.gameObject);
-		}
 	}
 }

@@ -23,7 +23,13 @@ public class RunTests
 	{
 		string data = Game.NewData();
 		Game.Run(data, "tap StartButton", "wait 1", "quit");
-		string output = Game.Run(data, "print", "tap StartButton", "wait 400", "print", "quit");
+		// The first night's monsters show their names, and show them again in the next game.
+		var night = Enumerable.Repeat(new[] { "wait 1", "print" }, 40).SelectMany(l => l).ToArray();
+		string output = Game.Run(data, new[] { "print", "tap StartButton", "wait 130" }.Concat(night).Concat(new[] { "wait 60", "print", "tap GameoverOK", "tap StartButton", "wait 120" })
+			.Concat(night).ToArray());
+		string[] Names(int from) => Enumerable.Range(from, 40).SelectMany(p => Game.Shown(output, p, "text SpawnText")).Distinct().ToArray();
+		Assert.NotEmpty(Names(2).Intersect(Names(43)));
+		output = output.Substring(0, output.IndexOf("> tap GameoverOK"));
 		Assert.Contains("text StartButtonText: CONTINUE", output);
 		string score = Regex.Match(output, @"\[social\] score (\d+) ").Groups[1].Value;
 		Assert.Equal(new[] { "text GameoverScore: " + score }, Game.Shown(output, "text GameoverScore"));

@@ -22,24 +22,16 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void LanguageSwitchesToTheNextAndIsKept()
-	{
-		string data = Game.NewData();
-		string output = Game.Run(data, "tap OptionsButton", "tap LanguageButton", "print");
-		Assert.Equal(new[] { "text StartButtonText: 新遊戲" }, Game.Shown(output, "text StartButtonText"));
-		Assert.Equal(new[] { "text SoundButtonText: 聲音開啟" }, Game.Shown(output, "text SoundButtonText"));
-		output = Game.Run(data, "print");
-		Assert.Contains("[analytics] Click {Button=Language_zh-CHT}", output);
-	}
-
-	[Fact]
-	public void LanguageWrapsAroundPastTheLast()
+	public void LanguageSwitchesToTheNextWrapsAroundAndIsKept()
 	{
 		string data = Game.NewData();
 		File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"tutorial\":\"i0\",\"current_lang\":\"i10\"}");
-		string output = Game.Run(data, "print", "tap OptionsButton", "tap LanguageButton", "print");
+		string output = Game.Run(data, "tap AdButton", "print", "tap OptionsButton", "tap LanguageButton", "print");
 		Assert.Contains("text StartButtonText: YENİ OYUN", output);
 		Assert.Equal(new[] { "text StartButtonText: NEW GAME" }, Game.Shown(output, "text StartButtonText"));
+		Assert.Equal(new[] { "text SoundButtonText: SOUND ON" }, Game.Shown(output, "text SoundButtonText"));
+		// The coins and gems counters keep their numbers.
+		Assert.Equal(new[] { "text MenuCoinText: 50", "text CoinText: 50", "text GemText: 0" }, Game.Shown(output, "text MenuCoinText").Concat(Game.Shown(output, "text CoinText")).Concat(Game.Shown(output, "text GemText")));
 		Assert.Contains("\"current_lang\":\"i11\"", Prefs(data));
 		output = Game.Run(data, "print");
 		Assert.Contains("[analytics] Click {Button=Language_en}", output);
@@ -76,9 +68,14 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void ServerCheckShowsTheOnlineButton()
+	public void ServerCheckShowsOnlinePlayAndSetsItsCost()
 	{
-		Assert.Contains("clicked OnlineButton", Game.Run(Game.NewData(), "wait 1", "tap MultiplayerButton", "tap OnlineButton"));
+		// The server asks 100 coins, over the game's own 50: 50 coins are refused, 100 start a game.
+		string output = Game.Run(Game.NewData(), "wait 1", "tap AdButton", "tap MultiplayerButton", "tap OnlineButton", "tap PlayOnline", "print",
+			"tap BackToMenu", "tap AdButton", "tap MultiplayerButton", "tap OnlineButton", "tap PlayOnline", "wait 1", "print");
+		Assert.Contains("text MenuCoinText: 50", Game.Shown(output, 1, "text MenuCoinText"));
+		Assert.Equal(new[] { "state menu" }, Game.Shown(output, 1, "state"));
+		Assert.Equal(new[] { "state playing multiplayer" }, Game.Shown(output, 2, "state"));
 	}
 
 	[Fact]
