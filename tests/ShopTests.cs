@@ -196,7 +196,7 @@ public class ShopRuleTests
 		var store = (IStoreController)typeof(Purchase).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		Func<string, PurchaseProcessingResult> buy = id =>
 		{
-			CrossPlatformValidator.TestValidate = receipt => new IPurchaseReceipt[] { new GooglePlayReceipt(id, "t", "p", "k", DateTime.Now, GooglePurchaseState.Purchased) };
+			CrossPlatformValidator.TestValidate = receipt => new IPurchaseReceipt[] { new GooglePlayReceipt(id, "t", DateTime.Now) };
 			return gc.iap.ProcessPurchase(new PurchaseEventArgs(store.products.WithID("coins_2000")));
 		};
 		try

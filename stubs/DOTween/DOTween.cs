@@ -9,9 +9,9 @@ namespace DG.Tweening
 {
 	public enum Ease { Linear, InOutSine }
 	public enum LoopType { Restart, Yoyo }
-	public enum RotateMode { Fast, FastBeyond360 }
+	public enum RotateMode { Fast }
 	public enum SpiralMode { Expand, ExpandThenContract }
-	public enum ScrambleMode { None, All, Uppercase, Lowercase, Numerals, Custom }
+	public enum ScrambleMode { None, Numerals }
 	public delegate void TweenCallback();
 
 	public class TweenParams
@@ -26,8 +26,6 @@ namespace DG.Tweening
 		internal Component target; internal float duration, time; internal Action<float> set;
 		internal TweenParams p = new TweenParams(); TweenCallback onComplete;
 		public Tween OnComplete(TweenCallback action) { onComplete = action; return this; }
-		public Tween SetLoops(int loops, LoopType loopType = LoopType.Restart) { p.SetLoops(loops, loopType); return this; }
-		public Tween SetEase(Ease ease) { p.ease = ease; return this; }
 		public Tween SetAs(TweenParams tweenParams) { p.SetLoops(tweenParams.loops, tweenParams.loopType).SetEase(tweenParams.ease); return this; }
 
 		internal void Apply()
@@ -52,8 +50,6 @@ namespace DG.Tweening
 	{
 		internal static readonly List<Tween> tweens = new List<Tween>();
 		static bool hooked;
-
-		public static int TotalPlayingTweens() => tweens.Count;
 
 		public static int Complete(object target)
 		{

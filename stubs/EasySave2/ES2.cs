@@ -88,9 +88,7 @@ public class ES2Writer
 	}
 
 	public void Write(int param) => Put(param, typeof(int));
-	public void Write(float param) => Put(param, typeof(float));
 	public void Write(bool param) => Put(param, typeof(bool));
-	public void Write(string param) => Put(param, typeof(string));
 	public void Write(Vector3 param) => Put(param, typeof(Vector3));
 }
 

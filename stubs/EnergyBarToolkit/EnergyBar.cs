@@ -10,14 +10,13 @@ namespace EnergyBarToolkit
 
 	public class EnergyBarSpawnerUGUI : MonoBehaviour
 	{
-		public EnergyBar barPrefab;
 		[System.NonSerialized] EnergyBar bar;
 
 		public EnergyBar instance
 		{
 			get
 			{
-				if (bar == null) bar = barPrefab != null ? Instantiate(barPrefab) : new GameObject("EnergyBar").AddComponent<EnergyBar>();
+				if (bar == null) bar = new GameObject("EnergyBar").AddComponent<EnergyBar>();
 				return bar;
 			}
 		}

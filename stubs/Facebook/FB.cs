@@ -6,7 +6,7 @@ namespace Facebook.Unity
     public delegate void InitDelegate();
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
-    public interface IResult { string Error { get; } bool Cancelled { get; } string RawResult { get; } }
+    public interface IResult { string Error { get; } bool Cancelled { get; } }
     public interface IShareResult : IResult { string PostId { get; } }
 
     public static class FB
@@ -29,7 +29,6 @@ namespace Facebook.Unity
         {
             public string Error { get; set; }
             public bool Cancelled { get; set; }
-            public string RawResult { get; set; } = "";
             public string PostId { get; set; }
         }
     }

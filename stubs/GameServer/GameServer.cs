@@ -7,10 +7,9 @@ using System.Threading.Tasks;
 
 public static class GameServer
 {
-    // check.php reply: "LatestVersion,Online(1/0),OnlineCost,Timestamp"; Timestamp 0 means the current unix time.
+    // check.php reply: "LatestVersion,Online(1/0),OnlineCost,Timestamp".
     public static int LatestVersion = 1, OnlineCost = 100;
     public static bool Online = true;
-    public static long Timestamp;
     public static string UploadDir = Path.Combine(Path.GetTempPath(), "gameserver-uploads");
     static HttpListener listener;
 
@@ -30,7 +29,7 @@ public static class GameServer
         var req = ctx.Request;
         string path = req.Url.AbsolutePath, body = null;
         if (req.HttpMethod == "GET" && path == "/app/check.php")
-            body = LatestVersion + "," + (Online ? 1 : 0) + "," + OnlineCost + "," + (Timestamp != 0 ? Timestamp : DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+            body = LatestVersion + "," + (Online ? 1 : 0) + "," + OnlineCost + "," + DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         else if (req.HttpMethod == "POST" && path == "/2048/upload.php" && SaveUpload(req))
             body = "OK";
         ctx.Response.StatusCode = body == null ? 404 : 200;

@@ -5,7 +5,7 @@ namespace GoogleMobileAds.Api
 {
     public class AdRequest { public class Builder { public AdRequest Build() { return new AdRequest(); } } }
     public class AdFailedToLoadEventArgs : EventArgs { public string Message { get; set; } }
-    public class Reward : EventArgs { public string Type { get; set; } public double Amount { get; set; } }
+    public class Reward : EventArgs { }
 
     public class RewardBasedVideoAd
     {
@@ -30,15 +30,13 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("[ads] rewarded video shown");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 
     public class InterstitialAd
     {
-        // Test hook: when set, LoadAd raises OnAdFailedToLoad with this message.
-        public static string TestLoadError;
         public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         bool loaded;
@@ -46,9 +44,8 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { }
         public void LoadAd(AdRequest request)
         {
-            loaded = TestLoadError == null;
-            if (loaded) OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = TestLoadError });
+            loaded = true;
+            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
         public bool IsLoaded() { return loaded; }
         public void Show()

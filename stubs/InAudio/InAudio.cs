@@ -1,11 +1,10 @@
-// Stand-in for InAudio: plays no sound; keeps the mute, volume and playing state that the code reads back.
+// Stand-in for InAudio: plays no sound; keeps the mute and playing state that the code reads back.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class InAudioNode : MonoBehaviour
 {
 	public List<InAudioNode> _getChildren = new List<InAudioNode>();
-	public float volume = 1;
 }
 
 public class InMusicGroup : MonoBehaviour
@@ -17,14 +16,14 @@ public class AudioParameters { }
 
 public class InAudioLeanTween
 {
-	public enum LeanTweenType { notUsed, linear, easeInQuad, easeOutQuad, easeInOutQuad }
+	public enum LeanTweenType { easeInOutQuad }
 }
 
 public class InAudio
 {
 	public static void Play(GameObject controllingObject, InAudioNode audioNode, AudioParameters parameters = null) { }
 
-	public static void SetVolumeForAudioFolder(InAudioNode folder, float volume) { folder.volume = volume; }
+	public static void SetVolumeForAudioFolder(InAudioNode folder, float volume) { }
 
 	public static class Music
 	{

@@ -10,23 +10,18 @@ namespace UnityEngine.Networking
 
     public class NetworkBehaviour : MonoBehaviour
     {
-        [NonSerialized] internal bool m_IsServer, m_IsClient, m_IsLocalPlayer, m_HasAuthority;
+        [NonSerialized] internal bool m_IsServer, m_IsLocalPlayer;
         [NonSerialized] internal NetworkInstanceId m_NetId;
         [NonSerialized] uint m_DirtyBits;
         public bool isServer { get { return m_IsServer; } }
-        public bool isClient { get { return m_IsClient; } }
         public bool isLocalPlayer { get { return m_IsLocalPlayer; } }
-        public bool hasAuthority { get { return m_HasAuthority; } }
         public NetworkInstanceId netId { get { return m_NetId; } }
         [field: NonSerialized] protected bool syncVarHookGuard { get; set; }
-        protected uint syncVarDirtyBits { get { return m_DirtyBits; } }
 
         public virtual bool OnSerialize(NetworkWriter writer, bool initialState) { return false; }
         public virtual void OnDeserialize(NetworkReader reader, bool initialState) { }
         public virtual void OnStartServer() { }
-        public virtual void OnStartClient() { }
         public virtual void OnStartLocalPlayer() { }
-        public virtual void OnNetworkDestroy() { }
         public void SetDirtyBit(uint dirtyBit) { m_DirtyBits |= dirtyBit; }
         protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
         {
@@ -34,7 +29,7 @@ namespace UnityEngine.Networking
             fieldValue = value;
             SetDirtyBit(dirtyBit);
         }
-        internal void ResetNet() { m_IsServer = m_IsClient = m_IsLocalPlayer = m_HasAuthority = false; m_NetId = default(NetworkInstanceId); m_DirtyBits = 0; }
+        internal void ResetNet() { m_IsServer = m_IsLocalPlayer = false; m_NetId = default(NetworkInstanceId); m_DirtyBits = 0; }
     }
 
     public static class NetworkServer
@@ -48,20 +43,20 @@ namespace UnityEngine.Networking
             if (!active) return;
             var id = new NetworkInstanceId(nextId++);
             spawned.Add(obj);
-            foreach (var b in obj.GetComponents<NetworkBehaviour>()) { b.m_NetId = id; b.m_IsServer = b.m_IsClient = true; }
-            foreach (var b in obj.GetComponents<NetworkBehaviour>()) { b.OnStartServer(); b.OnStartClient(); }
+            foreach (var b in obj.GetComponents<NetworkBehaviour>()) { b.m_NetId = id; b.m_IsServer = true; }
+            foreach (var b in obj.GetComponents<NetworkBehaviour>()) { b.OnStartServer(); }
         }
 
         public static void UnSpawn(GameObject obj)
         {
             spawned.Remove(obj);
-            foreach (var b in obj.GetComponents<NetworkBehaviour>()) { b.OnNetworkDestroy(); b.ResetNet(); }
+            foreach (var b in obj.GetComponents<NetworkBehaviour>()) { b.ResetNet(); }
         }
 
         internal static void Shutdown()
         {
             active = false;
-            foreach (var go in spawned) if (go != null) foreach (var b in go.GetComponents<NetworkBehaviour>()) { b.OnNetworkDestroy(); b.ResetNet(); }
+            foreach (var go in spawned) if (go != null) foreach (var b in go.GetComponents<NetworkBehaviour>()) { b.ResetNet(); }
             spawned.Clear();
         }
     }

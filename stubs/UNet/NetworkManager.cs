@@ -13,23 +13,20 @@ namespace UnityEngine.Networking
         public GameObject playerPrefab;
         public ConnectionConfig connectionConfig = new ConnectionConfig();
         [NonSerialized] public NetworkMatch matchMaker;
-        [NonSerialized] public MatchInfo matchInfo;
-        [NonSerialized] public List<MatchDesc> matches;
-        [NonSerialized] public bool isNetworkActive;
         [NonSerialized] GameObject localPlayer;
 
         protected void Awake() { singleton = this; }
 
-        public void StartHost(MatchInfo info) { matchInfo = info; StartHost(); }
+        public void StartHost(MatchInfo info) { StartHost(); }
         public void StartHost()
         {
-            NetworkServer.active = isNetworkActive = true;
+            NetworkServer.active = true;
             var conn = new NetworkConnection();
             if (playerPrefab != null)
             {
                 localPlayer = Instantiate(playerPrefab);
                 var behaviours = localPlayer.GetComponents<NetworkBehaviour>();
-                foreach (var b in behaviours) b.m_IsLocalPlayer = b.m_HasAuthority = true;
+                foreach (var b in behaviours) b.m_IsLocalPlayer = true;
                 NetworkServer.Spawn(localPlayer);
                 foreach (var b in behaviours) b.OnStartLocalPlayer();
             }
@@ -47,25 +44,23 @@ namespace UnityEngine.Networking
             StopClient();
         }
 
-        public void StartClient(MatchInfo info) { matchInfo = info; StartClient(); }
+        public void StartClient(MatchInfo info) { StartClient(); }
         public void StartClient()
         {
-            isNetworkActive = true;
             OnClientDisconnect(new NetworkConnection());
         }
 
-        public void StopClient() { OnStopClient(); isNetworkActive = false; }
+        public void StopClient() { }
 
         public void StartMatchMaker() { matchMaker = gameObject.AddComponent<NetworkMatch>(); }
         public void StopMatchMaker()
         {
             if (matchMaker != null) Destroy(matchMaker);
-            matchMaker = null; matchInfo = null; matches = null;
+            matchMaker = null;
         }
 
         public virtual void OnStartHost() { }
         public virtual void OnStopHost() { }
-        public virtual void OnStopClient() { }
         public virtual void OnServerConnect(NetworkConnection conn) { }
         public virtual void OnServerDisconnect(NetworkConnection conn) { }
         public virtual void OnClientConnect(NetworkConnection conn) { }
@@ -76,6 +71,6 @@ namespace UnityEngine.Networking
             Utility.SetAccessTokenForNetwork(matchInfo.networkId, new Types.NetworkAccessToken(matchInfo.accessTokenString));
             StartHost(new MatchInfo(matchInfo));
         }
-        public virtual void OnMatchList(ListMatchResponse matchList) { matches = matchList.matches; }
+        public virtual void OnMatchList(ListMatchResponse matchList) { }
     }
 }

@@ -7,25 +7,24 @@ using UnityEngine.Networking.Types;
 namespace UnityEngine.Networking.Types
 {
     public enum NetworkID : ulong { Invalid = ulong.MaxValue }
-    public class NetworkAccessToken { public string token; public NetworkAccessToken(string accessToken) { token = accessToken; } }
+    public class NetworkAccessToken { public NetworkAccessToken(string accessToken) { } }
 }
 
 namespace UnityEngine.Networking.Match
 {
-    public class BasicResponse { public bool success; public string extendedInfo = ""; }
-    public class CreateMatchResponse : BasicResponse { public string address; public int port; public NetworkID networkId; public string accessTokenString; }
-    public class JoinMatchResponse : BasicResponse { public string address; public int port; public NetworkID networkId; public string accessTokenString; }
+    public class BasicResponse { public bool success; }
+    public class CreateMatchResponse : BasicResponse { public NetworkID networkId; public string accessTokenString; }
+    public class JoinMatchResponse : BasicResponse { public NetworkID networkId; public string accessTokenString; }
     public class ListMatchResponse : BasicResponse { public List<MatchDesc> matches = new List<MatchDesc>(); }
     public class MatchDesc
     {
-        public NetworkID networkId; public string name; public int maxSize, currentSize; public bool isPrivate;
+        public NetworkID networkId; public string name; public int maxSize, currentSize;
         internal bool advertise; internal string password;
     }
     public class MatchInfo
     {
-        public NetworkID networkId; public NetworkAccessToken accessToken;
-        public MatchInfo(CreateMatchResponse r) { networkId = r.networkId; accessToken = new NetworkAccessToken(r.accessTokenString); }
-        public MatchInfo(JoinMatchResponse r) { networkId = r.networkId; accessToken = new NetworkAccessToken(r.accessTokenString); }
+        public MatchInfo(CreateMatchResponse r) { }
+        public MatchInfo(JoinMatchResponse r) { }
     }
 
     public class NetworkMatch : MonoBehaviour
@@ -36,9 +35,9 @@ namespace UnityEngine.Networking.Match
 
         public void CreateMatch(string matchName, uint matchSize, bool matchAdvertise, string matchPassword, ResponseDelegate<CreateMatchResponse> callback)
         {
-            var m = new MatchDesc { networkId = (NetworkID)nextId++, name = matchName, maxSize = (int)matchSize, currentSize = 1, isPrivate = matchPassword != "", advertise = matchAdvertise, password = matchPassword };
+            var m = new MatchDesc { networkId = (NetworkID)nextId++, name = matchName, maxSize = (int)matchSize, currentSize = 1, advertise = matchAdvertise, password = matchPassword };
             all.Add(m);
-            callback(new CreateMatchResponse { success = true, address = "127.0.0.1", networkId = m.networkId, accessTokenString = "token" + (ulong)m.networkId });
+            callback(new CreateMatchResponse { success = true, networkId = m.networkId, accessTokenString = "token" + (ulong)m.networkId });
         }
 
         public void ListMatches(int startPageNumber, int resultPageSize, string matchNameFilter, ResponseDelegate<ListMatchResponse> callback)
@@ -51,7 +50,7 @@ namespace UnityEngine.Networking.Match
         {
             var m = all.Find(x => x.networkId == netId);
             bool ok = m != null && m.password == matchPassword && m.currentSize < m.maxSize;
-            callback(new JoinMatchResponse { success = ok, address = "127.0.0.1", networkId = netId, accessTokenString = ok ? "token" + (ulong)netId : null });
+            callback(new JoinMatchResponse { success = ok, networkId = netId, accessTokenString = ok ? "token" + (ulong)netId : null });
         }
 
         public void DestroyMatch(NetworkID netId, ResponseDelegate<BasicResponse> callback)

@@ -6,19 +6,15 @@ namespace UnityEngine.Purchasing.Security
     public class IAPSecurityException : Exception { public IAPSecurityException() { } public IAPSecurityException(string message) : base(message) { } }
 
     public interface IPurchaseReceipt { string productID { get; } DateTime purchaseDate { get; } string transactionID { get; } }
-    public enum GooglePurchaseState { Purchased, Cancelled, Refunded }
     public class GooglePlayReceipt : IPurchaseReceipt
     {
         public string productID { get; private set; }
         public string transactionID { get; private set; }
-        public string packageName { get; private set; }
-        public string purchaseToken { get; private set; }
         public DateTime purchaseDate { get; private set; }
-        public GooglePurchaseState purchaseState { get; private set; }
-        public GooglePlayReceipt(string productID, string transactionID, string packageName, string purchaseToken, DateTime purchaseTime, GooglePurchaseState purchaseState)
+        public GooglePlayReceipt(string productID, string transactionID, DateTime purchaseTime)
         {
-            this.productID = productID; this.transactionID = transactionID; this.packageName = packageName;
-            this.purchaseToken = purchaseToken; purchaseDate = purchaseTime; this.purchaseState = purchaseState;
+            this.productID = productID; this.transactionID = transactionID;
+            purchaseDate = purchaseTime;
         }
     }
 

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IPurchasingModule { }
     public class StandardPurchasingModule : IPurchasingModule { public static StandardPurchasingModule Instance() { return new StandardPurchasingModule(); } }
@@ -16,15 +16,15 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id, type)); return this; }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition(id)); return this; }
     }
 
     public class ProductDefinition
     {
-        public string id, storeSpecificId; public ProductType type;
-        public ProductDefinition(string id, ProductType type) { this.id = storeSpecificId = id; this.type = type; }
+        public string id;
+        public ProductDefinition(string id) { this.id = id; }
     }
-    public class ProductMetadata { public string localizedPriceString, localizedTitle = "", localizedDescription = "", isoCurrencyCode; }
+    public class ProductMetadata { public string localizedPriceString, isoCurrencyCode; }
     public class Product
     {
         public ProductDefinition definition { get; internal set; }
@@ -32,12 +32,10 @@ namespace UnityEngine.Purchasing
         public bool availableToPurchase { get { return true; } }
         public bool hasReceipt { get { return false; } }
         public string receipt { get { return null; } }
-        public string transactionID { get { return null; } }
     }
     public class ProductCollection
     {
         internal readonly List<Product> list = new List<Product>();
-        public Product[] all { get { return list.ToArray(); } }
         public Product WithID(string id) { return list.Find(p => p.definition.id == id); }
     }
     public class PurchaseEventArgs { public Product purchasedProduct { get; private set; } public PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; } }
@@ -45,8 +43,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreListener
     {
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-        void OnInitializeFailed(InitializationFailureReason error);
-        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
     }
     public interface IStoreController { ProductCollection products { get; } void InitiatePurchase(Product product); }
