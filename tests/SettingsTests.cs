@@ -116,7 +116,7 @@ public class SettingsRulesTests
 			button.SetActive(false);
 			check.url = "http://unknown.example/check.php";
 			check.StopAllCoroutines();
-			check.SendMessage("Awake");
+			check.gameObject.SendMessage("Awake");
 			float start = Time.time;
 			InProcess.Frames(1);
 			Assert.False(ServerCheck.UPDATED);

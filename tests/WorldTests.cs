@@ -166,10 +166,10 @@ public class WorldTests
 		InProcess.Frames(104);
 		try
 		{
-			Assert.Equal(210, GameObject.Find("ClockHandle").transform.eulerAngles.z, 1f);
-			Assert.All(new[] { "Background", "Mountains", "Hills", "Trees" }, n => Assert.Equal(0.25f, GameObject.Find(n).GetComponent<SpriteRenderer>().color.r, 0.01f));
+			Assert.Equal(210, UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "ClockHandle").gameObject.transform.eulerAngles.z, 1f);
+			Assert.All(new[] { "Background", "Mountains", "Hills", "Trees" }, n => Assert.Equal(0.25f, UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == n).gameObject.GetComponent<SpriteRenderer>().color.r, 0.01f));
 			Assert.Equal(65, Camera.main.GetComponent<Colorful.FastVignette>().Darkness);
-			Assert.True(InAudio.Music.IsPlaying(GameObject.Find("NightMusic").GetComponent<InMusicGroup>()));
+			Assert.True(InAudio.Music.IsPlaying(UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "NightMusic").gameObject.GetComponent<InMusicGroup>()));
 		}
 		finally
 		{

@@ -8,8 +8,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object
@@ -20,8 +18,6 @@ namespace UnityEngine
 		static int lastId;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public int GetInstanceID() { return id; }
-		public override string ToString() { return name; }
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
 		public override int GetHashCode() { return id; }
 
@@ -31,19 +27,8 @@ namespace UnityEngine
 			return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public static implicit operator bool(Object o) { return o != null; }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			var copy = Engine.Clone(original, null);
-			Transform t = copy is GameObject g ? g.transform : ((Component)copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
-		}
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
 		public static void Destroy(Object obj, float t = 0) { Engine.Destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target) { }
 		public static Object FindObjectOfType(Type type) { return Engine.SceneComponents(type, false).FirstOrDefault(); }
@@ -60,7 +45,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -100,7 +84,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -127,7 +110,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -137,11 +119,8 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Console.WriteLine("[error] SendMessage " + methodName + " has no receiver on " + name);
 		}
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-		public static GameObject Find(string name) { return Engine.Scene().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
 		public static GameObject FindGameObjectWithTag(string tag) { return Engine.Scene().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 	}
 
 	public class Component : Object
@@ -152,13 +131,9 @@ namespace UnityEngine
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public bool CompareTag(string tag) { return owner.tag == tag; }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -188,19 +163,12 @@ namespace UnityEngine
 			var routine = Engine.Invoke(this, methodName, value) as IEnumerator;
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.owner == this && c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
-		public static void print(object message) { Console.WriteLine(message); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform parentTransform;
 		[NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -219,10 +187,8 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
 		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null)
@@ -232,11 +198,8 @@ namespace UnityEngine
 			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
 		}
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }
-		public void Translate(Vector3 translation) { position += translation; }
 		public bool IsChildOf(Transform parent) { return this == parent || (parentTransform != null && parentTransform.IsChildOf(parent)); }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public void SetParent(Transform newParent, bool worldPositionStays = true)
 		{
@@ -265,18 +228,14 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public abstract class CustomYieldInstruction : IEnumerator
+	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
 	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done, atEndOfFrame;
@@ -300,10 +259,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static int frameCount { get; internal set; }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
@@ -453,7 +409,7 @@ namespace UnityEngine
 				Console.WriteLine("[error] Coroutine couldn't be started because " + owner.name + " is inactive");
 				return null;
 			}
-			var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+			var c = new Coroutine { owner = owner, methodName = methodName };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Step(c);
@@ -575,8 +531,6 @@ namespace UnityEngine
 		public static void Frame(float dt)
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = dt;
-			Time.unscaledTime += dt;
 			Time.deltaTime = dt * Time.timeScale;
 			Time.time += Time.deltaTime;
 

@@ -5,11 +5,10 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323 }
+	public enum KeyCode { Escape = 27 }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
 	}
@@ -23,17 +22,12 @@ namespace UnityEngine
 		public static int touchCount => current.Length;
 		public static bool GetMouseButtonDown(int button) => down.Contains(Mouse + button);
 		public static bool GetMouseButtonUp(int button) => up.Contains(Mouse + button);
-		public static bool GetMouseButton(int button) => keys.Contains(Mouse + button);
 		public static bool GetKeyDown(KeyCode key) => down.Contains((int)key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains((int)key);
-		public static bool GetKey(KeyCode key) => keys.Contains((int)key);
 
-		// Host side: touches last for the frame they are set in; a pressed key or button is held until released.
+		// Host side: touches last for the frame they are set in; a pressed key is held until released.
 		public static void SetTouches(params Touch[] t) { current = t; }
 		public static void PressKey(KeyCode key) => Press((int)key);
 		public static void ReleaseKey(KeyCode key) => Release((int)key);
-		public static void PressMouse(int button) => Press(Mouse + button);
-		public static void ReleaseMouse(int button) => Release(Mouse + button);
 		static void Press(int k) { if (keys.Add(k)) down.Add(k); }
 		static void Release(int k) { if (keys.Remove(k)) up.Add(k); }
 		internal static void NextFrame() { down.Clear(); up.Clear(); current = new Touch[0]; }

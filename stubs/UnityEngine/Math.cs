@@ -1,6 +1,5 @@
 // Stand-in for Unity's math types: Vector2, Vector3, Quaternion (kept as Euler angles), Color, Rect, Mathf, Random.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -11,29 +10,16 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
 		public static Vector2 one => new Vector2(1, 1);
-		public static Vector2 up => new Vector2(0, 1);
-		public static Vector2 down => new Vector2(0, -1);
-		public static Vector2 left => new Vector2(-1, 0);
-		public static Vector2 right => new Vector2(1, 0);
 		public float sqrMagnitude => x * x + y * y;
 		public float magnitude => MathF.Sqrt(sqrMagnitude);
 		public Vector2 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
 		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-		public static Vector2 MoveTowards(Vector2 c, Vector2 t, float d) => Vector3.MoveTowards(c, t, d);
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-		public static Vector2 operator *(float d, Vector2 a) => a * d;
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-		public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-		public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
 	}
 
 	[Serializable]
@@ -44,18 +30,11 @@ namespace UnityEngine
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => MathF.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
-		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 		public static Vector3 MoveTowards(Vector3 c, Vector3 t, float maxDelta)
 		{
 			Vector3 d = t - c; float m = d.magnitude;
@@ -63,13 +42,10 @@ namespace UnityEngine
 		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
 	}
 
 	[Serializable]
@@ -81,9 +57,6 @@ namespace UnityEngine
 		static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
 		public static Quaternion Euler(Vector3 e) => new Quaternion { eulerAngles = e };
 		public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
-		public static bool operator ==(Quaternion a, Quaternion b) => a.euler == b.euler;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-		public override string ToString() => euler.ToString();
 	}
 
 	[Serializable]
@@ -93,50 +66,32 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white => new Color(1, 1, 1);
 		public static Color black => new Color(0, 0, 0);
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color red => new Color(1, 0, 0);
-		public static Color green => new Color(0, 1, 0);
-		public static Color blue => new Color(0, 0, 1);
-		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f);
 		public static Color Lerp(Color x, Color y, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
-		public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-		public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-		public static bool operator !=(Color x, Color y) => !(x == y);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
 	}
 
 	[Serializable]
 	public struct Rect
 	{
-		public float x, y, width, height;
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float width, height;
+		public Rect(float x, float y, float width, float height) { this.width = width; this.height = height; }
 	}
 
 	public static class Mathf
 	{
-		public const float PI = MathF.PI, Rad2Deg = 180 / MathF.PI;
+		public const float Rad2Deg = 180 / MathF.PI;
 		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 		public static int RoundToInt(float f) => (int)MathF.Round(f);
 		public static int FloorToInt(float f) => (int)MathF.Floor(f);
 		public static float Floor(float f) => MathF.Floor(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Abs(float f) => MathF.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
-		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
-		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static bool Approximately(float a, float b) => MathF.Abs(b - a) < MathF.Max(1E-06f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), 1.1754944E-38f * 8);
-		public static float MoveTowards(float c, float t, float d) => MathF.Abs(t - c) <= d ? t : c + Sign(t - c) * d;
 	}
 
 	public static class Random

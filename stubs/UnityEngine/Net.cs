@@ -10,8 +10,6 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
-		public void AddField(string fieldName, string value) => content.Add(new StringContent(value), fieldName);
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
 		{
 			var part = new ByteArrayContent(contents);
@@ -29,7 +27,6 @@ namespace UnityEngine
 		public string text { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public bool isDone => task.IsCompleted;
 		public override bool keepWaiting => !task.Wait(10000); // frames run faster than real time: a reply is awaited in the frame
 		public WWW(string url) { task = Run(url, null); }
 		public WWW(string url, WWWForm form) { task = Run(url, form); }
@@ -90,7 +87,7 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+	public enum AnalyticsResult { Ok }
 
 	public static class Analytics
 	{

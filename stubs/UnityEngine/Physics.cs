@@ -5,13 +5,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
-
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
 		public float gravityScale = 1f;
-		public float mass = 1f;
 		[SerializeField] bool kinematic;
 		[NonSerialized] Vector2 force;
 
@@ -27,12 +24,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
+		public void AddForce(Vector2 f)
 		{
-			if (mode == ForceMode2D.Impulse)
-				velocity += f / mass;
-			else
-				force += f;
+			force += f;
 		}
 
 		internal void Step(float dt)
@@ -42,7 +36,7 @@ namespace UnityEngine
 				force = Vector2.zero;
 				return;
 			}
-			velocity += force / mass * Time.fixedDeltaTime;
+			velocity += force * Time.fixedDeltaTime;
 			force = Vector2.zero;
 			velocity.y += Physics2D.gravity.y * gravityScale * dt;
 			transform.position += (Vector3)(velocity * dt);

@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, IPhonePlayer, Android }
 
 	public static class Application
 	{
@@ -55,14 +55,9 @@ namespace UnityEngine
 		static void Set(string key, string v) { Prefs[key] = v; Save(); }
 		static string Get(string key, char kind) => Prefs.TryGetValue(key, out string v) && v[0] == kind ? v.Substring(1) : null;
 		public static void SetInt(string key, int value) => Set(key, "i" + value);
-		public static void SetFloat(string key, float value) => Set(key, "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "s" + value);
 		public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string v ? int.Parse(v) : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
-		public static bool HasKey(string key) => Prefs.ContainsKey(key);
-		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs));
 	}
 
@@ -89,8 +84,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-		public static void LogError(object message) => Console.WriteLine("Error: " + message);
 	}
 
 	public static class Resources
@@ -103,7 +96,6 @@ namespace UnityEngine
 			o.name = n;
 			return o;
 		}
-		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.AllObjects().OfType<T>().ToArray();
 	}
 }

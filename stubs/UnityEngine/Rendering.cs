@@ -9,7 +9,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture : Object
 	{
@@ -90,26 +90,21 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-		public Rect rect;
-		public Vector2 pivot;
-		public float pixelsPerUnit = 100;
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-			new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+			new Sprite { };
 		// Host helper: a named 1x1 placeholder for art the host does not have.
-		public static Sprite Blank(string name) => new Sprite { name = name, texture = new Texture2D(1, 1), rect = new Rect(0, 0, 1, 1), pivot = new Vector2(.5f, .5f) };
+		public static Sprite Blank(string name) => new Sprite { name = name };
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
+		public bool flipX;
 		public int sortingOrder;
 	}
 

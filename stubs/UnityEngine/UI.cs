@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI: UnityEvent (persistent calls joined by the scene plus runtime listeners), Graphic, Image, Text, Button, InputField, EventSystem.
+// Stand-in for Unity's UI: UnityEvent (persistent calls joined by the scene), Graphic, Image, Text, Button, InputField, EventSystem.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,9 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-
 	[Serializable]
 	public class PersistentCall
 	{
@@ -61,28 +58,18 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		[NonSerialized] List<UnityAction> listeners;
-		public void AddListener(UnityAction call) => (listeners ??= new List<UnityAction>()).Add(call);
-		public void RemoveListener(UnityAction call) => listeners?.Remove(call);
-		public void RemoveAllListeners() => listeners?.Clear();
 		public void Invoke()
 		{
 			InvokePersistent(new object[0]);
-			if (listeners != null) foreach (UnityAction a in listeners.ToList()) a();
 		}
 	}
 
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		[NonSerialized] List<UnityAction<T0>> listeners;
-		public void AddListener(UnityAction<T0> call) => (listeners ??= new List<UnityAction<T0>>()).Add(call);
-		public void RemoveListener(UnityAction<T0> call) => listeners?.Remove(call);
-		public void RemoveAllListeners() => listeners?.Clear();
 		public void Invoke(T0 arg0)
 		{
 			InvokePersistent(new object[] { arg0 });
-			if (listeners != null) foreach (UnityAction<T0> a in listeners.ToList()) a(arg0);
 		}
 	}
 }
@@ -102,7 +89,6 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1;
 	}
 
 	public class Text : MaskableGraphic
