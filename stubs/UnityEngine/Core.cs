@@ -165,7 +165,7 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(c => c.owner == this); }
-		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = -1 }); }
+		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time }); }
 	}
 
 	public class Transform : Component
@@ -268,7 +268,7 @@ namespace UnityEngine
 	/// <summary>The engine's part that the host drives: the scene's start, frames and per-frame services.</summary>
 	public static class Engine
 	{
-		internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
 		static readonly List<GameObject> scene = new List<GameObject>();
 		static readonly List<GameObject> prefabs = new List<GameObject>();
@@ -546,10 +546,7 @@ namespace UnityEngine
 					Call(b, "Update");
 			foreach (var i in invokes.Where(i => i.at <= Time.time).ToList())
 			{
-				if (i.repeat < 0)
-					invokes.Remove(i);
-				else
-					i.at += Math.Max(i.repeat, 0.0001f);
+				invokes.Remove(i);
 				if (!i.owner.destroyed)
 					Call(i.owner, i.method);
 			}
