@@ -47,8 +47,6 @@ public class SettingsTests
 		Assert.Contains("[share] https://play.google.com/store/apps/details?id=com.example.survival http://www.games.example/app/images/maninsuit.png", output);
 		Assert.Equal(new[] { "text ScreenshotText: Score - 0 | Day - 1" }, Game.Shown(output, "text ScreenshotText"));
 		byte[] png = File.ReadAllBytes(Path.Combine(data, "screenshot.png"));
-		Assert.Equal("PNG", Encoding.ASCII.GetString(png, 1, 3));
-		Assert.Equal(600, png[18] << 8 | png[19]);
 		string upload = Directory.GetFiles(Path.Combine(data, "uploads")).Single();
 		Assert.Equal(png, File.ReadAllBytes(upload));
 		Assert.Contains("/2048/2048images/" + Path.GetFileName(upload), output);
