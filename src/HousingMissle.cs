@@ -21,9 +21,9 @@ public class HousingMissle : MonoBehaviour {
 		myTransform = transform;
 	}
 	
-	// Use this for initialization
-	void Start () {
-		
+	// The engine stops the volleys when the pooled launcher is put away, so each use starts them again.
+	void OnEnable () {
+		StartCoroutine(Timer());
 	}
 
 	/// <summary>

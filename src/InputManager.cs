@@ -105,7 +105,7 @@ public class InputManager : MonoBehaviour {
 					{
 						if (touch.deltaPosition.sqrMagnitude > TOUCH_SENSIBILITY)
 						{
-
+								m_Moved = true;
 
 								m_MoveDirection = Input.touches[0].deltaPosition;
 								// After normalising, the length is 1, so the 0.1 check fails only
@@ -161,8 +161,6 @@ public class InputManager : MonoBehaviour {
 									}
 									
 								}
-						
-								m_Moved = true;
 							}
 						}
 				

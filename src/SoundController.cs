@@ -102,7 +102,7 @@ public class SoundController : MonoBehaviour {
             SwitchMusic(music, nightMusic);
             currentMusic = nightMusic;
         }
-        else if (currentMusic != music)
+        else if (!night && currentMusic != music)
         {
             SwitchMusic(nightMusic, music);
             currentMusic = music;

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// In-process: two tests look at the shared scene, and Saved points the data path at a test's folder.
+// In-process: three tests look at the shared scene, and Saved points the data path at a test's folder.
 [Collection("in-process")]
 public class WorldTests
 {
@@ -62,6 +62,30 @@ public class WorldTests
 		// The cell after each swipe and whether it jumped: down only stops, and 26.6 degrees is out of right's 25 degree cone.
 		Assert.Equal(new[] { "11 False", "10 False", "10 True", "10 False", "11 True", "10 True", "9 False", "10 False", "11 True", "11 False" },
 			p.Select(q => At(Lines(q, "player")[0])).Select(a => $"{a[0]:0} {a[1] > 1.1f}"));
+	}
+
+	[Fact]
+	public void ASwipeOverSeveralFramesStepsOnce()
+	{
+		var gc = InProcess.Start();
+		var player = gc.player;
+		gc.StartGame();
+		try
+		{
+			float x = gc.player.transform.position.x;
+			foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Moved, TouchPhase.Ended })
+			{
+				Input.SetTouches(new Touch { phase = phase, deltaPosition = new Vector2(30, 0) });
+				InProcess.Frames(0.02f);
+			}
+			Assert.Equal(x + 1, gc.player.transform.position.x);
+		}
+		finally
+		{
+			gc.Reset();
+			gc.hud.ShowMenu(true);
+			gc.player = player;
+		}
 	}
 
 	[Fact]
@@ -146,6 +170,15 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void MissileLauncherFiresEverySecondAtAMonsterInItsArea()
+	{
+		var launcher = new SaveCraftedItems { id = 12, position = new Vector3(14, 1), maxhp = 20, currentHp = 20, direction = 1 };
+		var p = Prints(Game.Run(Saved(0, new[] { Monster(14, 13, 200) }, launcher), "tap StartButton", "wait 5", "print"))[0];
+		// One missile as the troll comes in and a volley each second it stays: more than four hits of 5.
+		Assert.InRange(int.Parse(Lines(p, "monster Troll hp ")[0].Split(' ')[3]), 0, 179);
+	}
+
+	[Fact]
 	public void NightHoursByTheDrawAndTheNightLook()
 	{
 		var gc = InProcess.Start();
@@ -169,7 +202,12 @@ public class WorldTests
 			Assert.Equal(210, UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "ClockHandle").gameObject.transform.eulerAngles.z, 1f);
 			Assert.All(new[] { "Background", "Mountains", "Hills", "Trees" }, n => Assert.Equal(0.25f, UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == n).gameObject.GetComponent<SpriteRenderer>().color.r, 0.01f));
 			Assert.Equal(65, Camera.main.GetComponent<Colorful.FastVignette>().Darkness);
-			Assert.True(InAudio.Music.IsPlaying(UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "NightMusic").gameObject.GetComponent<InMusicGroup>()));
+			var night = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "NightMusic").gameObject.GetComponent<InMusicGroup>();
+			Assert.True(InAudio.Music.IsPlaying(night));
+			// A second call for the night, as a joining player's sync makes, keeps the night music.
+			gc.sound.NightTimeMusic(true);
+			InProcess.Frames(1.1f);
+			Assert.True(InAudio.Music.IsPlaying(night));
 		}
 		finally
 		{
