@@ -238,6 +238,10 @@ public partial class MyNetworkManager : NetworkManager {
             }
             NetworkManager.singleton.StartClient(new MatchInfo(matchInfo));
         }
+        else
+        {
+            ResetMultiplayer();
+        }
     }
 
     public void OnConnected(NetworkMessage msg)

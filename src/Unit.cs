@@ -424,8 +424,8 @@ public class Unit : ObjectEntity
 	[ClientRpc]
 	void RpcAddScore (int scoreValue)
 	{
-		// Skips the caller's own copy, which already added the score locally.
-		if (isLocalPlayer)
+		// Skips the server's copy, which already added the score in TakeDamage.
+		if (isServer)
 			return;
 
 		score.AddScore (scoreValue);

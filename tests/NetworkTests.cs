@@ -1,3 +1,7 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Networking.Match;
+using UnityEngine.Networking.Types;
 using Xunit;
 
 public class NetworkTests
@@ -45,5 +49,64 @@ public class NetworkTests
 		Assert.Equal(new[] { "text ChatLine(Clone): Bob: hello there", "text ChatLine(Clone): Bob: bye" }, Game.Shown(output, 1, "text ChatLine"));
 		Assert.Empty(Game.Shown(output, "text ChatLine"));
 		Assert.Contains("\"username\":\"sBob\"", SettingsTests.Prefs(data));
+	}
+}
+
+// In-process: a second phone's listing lives in the matchmaker stand-in of this process.
+[Collection("in-process")]
+public class NetworkRulesTests
+{
+	[Fact]
+	public void AHostCountsAKillOnce()
+	{
+		var gc = InProcess.Start();
+		var player = gc.player;
+		gc.networkManager.StartUpHost();
+		InProcess.Frames(0.1f);
+		try
+		{
+			int score = gc.score.Score;
+			gc.enemyController.Spawn(1);
+			InProcess.Frames(0.02f);
+			var unit = UnityEngine.Object.FindObjectsOfType<Unit>().Single();
+			unit.TakeDamage(unit.CurrentHP, null, true);
+			Assert.Equal(score + (int)typeof(Unit).GetField("scoreValue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(unit), gc.score.Score);
+		}
+		finally
+		{
+			gc.networkManager.Disconnect();
+			InProcess.Frames(0.1f);
+			gc.hud.ShowMenu(true);
+			gc.player = player;
+		}
+	}
+
+	[Fact]
+	public void AFailedJoinOfAListedMatchEndsTheSearch()
+	{
+		var gc = InProcess.Start();
+		var net = gc.networkManager;
+		// Another phone lists a match that is already full.
+		var other = new GameObject("OtherPhone").AddComponent<NetworkMatch>();
+		var full = NetworkID.Invalid;
+		other.CreateMatch("Ann", 1, true, "", r => full = r.networkId);
+		int coins = gc.resource.Coins;
+		gc.resource.AddCoin(ServerCheck.onlineCost);
+		GameObject Shown(string name) => Resources.FindObjectsOfTypeAll<Transform>().First(t => t.name == name).gameObject;
+		try
+		{
+			net.PlayOnlineGame();
+			Assert.True(Shown("Finding").activeSelf);
+			net.RefreshMatches();
+			Assert.True(Shown("PlayOnline").activeSelf);
+			Assert.False(Shown("Finding").activeSelf);
+		}
+		finally
+		{
+			other.DestroyMatch(full, null);
+			UnityEngine.Object.Destroy(other.gameObject);
+			gc.resource.AddCoin(coins - gc.resource.Coins);
+			gc.resource.SaveCoins();
+		}
 	}
 }
