@@ -230,13 +230,13 @@ public class ResourceItem : NetworkBehaviour
 
     /// <summary>
     /// Runs when the fade completes. It drops the grid entry, returns the object to the pool and
-    /// unspawns it in multiplayer.
+    /// unspawns it on the server in multiplayer.
     /// </summary>
     void Remove()
 	{
         grid.RemoveResourceItem(gameObject);
         FastPoolManager.GetPool(Definitions.kResouceItemPoolId).FastDestroy(gameObject);
-        if (GameController.instance.multiplayer)
+        if (GameController.instance.multiplayer && isServer)
         {
             NetworkServer.UnSpawn(gameObject);
         }
@@ -266,6 +266,8 @@ public class ResourceItem : NetworkBehaviour
 
     private void SyncDrop(Resource type)
     {
+        // A hook takes the place of the assignment, so it keeps the value itself.
+        this.type = type;
         // The server set its sprite in Drop already.
         if (GameController.instance.multiplayer && !isServer)
         {

@@ -276,6 +276,8 @@ public class ResourceNode : NetworkBehaviour
 
     void TypeSet(ResourceNodeType type)
     {
+        // A hook takes the place of the assignment, so it keeps the value itself.
+        this.type = type;
         // Only clients apply the visuals here; the server and single player have already set them
         // in CreateNode.
         if (gc.multiplayer && !isServer)
