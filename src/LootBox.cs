@@ -70,9 +70,9 @@ public class LootBox : MonoBehaviour
 
     private void OnDisable()
     {
-        // The shake coroutine is stopped here, so opening is cleared to let the chest be rolled
-        // again after re-enabling.
-        opening = false;
+        // The shake coroutine is stopped here, so a roll already paid for opens at once and the
+        // chest can be rolled again after re-enabling.
+        if (opening) OpenChest();
         StopAllCoroutines();
     }
 

@@ -59,6 +59,10 @@ public class ShopTests
 		Assert.Single(output.Split('\n'), l => l.Contains("Click {Button=RollItem}"));
 		int unlocked = Game.Shown(output, "text ").Count(l => l.EndsWith("SlotClick: EQUIP"));
 		Assert.Equal(1, unlocked + (output.Contains("text ItemGemText: 1") ? 1 : 0));
+		// Closed while it shakes, the paid roll still opens.
+		output = Game.Run(Wallet(100, 0), "tap ItemsButton", "tap RollButton", "tap CloseItems", "tap ItemsButton", "tap GrabButton", "print");
+		unlocked = Game.Shown(output, "text ").Count(l => l.EndsWith("SlotClick: EQUIP"));
+		Assert.Equal(1, unlocked + (output.Contains("text ItemGemText: 1") ? 1 : 0));
 	}
 
 	[Fact]
