@@ -91,9 +91,12 @@ public class TimeController : MonoBehaviour
         {
             currentDay = ES2.Load<int>(Definitions.kSavePath + "&tag=time_currentday");
         }
+        RandomDay();
         if (ES2.Exists(Definitions.kSavePath + "&tag=time_night"))
         {
             nightHour = ES2.Load<int>(Definitions.kSavePath + "&tag=time_night");
+            // The face SyncNightHour gives that hour: 10 hours show clock 4, 16 hours clock 1.
+            clockImage.sprite = clockImages[9 - nightHour / (2 * Definitions.kOneHourInSecs)];
         }
 
         dayText.text = GameController.instance.lang.Translate("Day") + " " + currentDay;
@@ -107,7 +110,6 @@ public class TimeController : MonoBehaviour
             nightTime = true;
             NightTime(true);
         }
-        RandomDay();
 
     }
 

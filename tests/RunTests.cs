@@ -25,7 +25,7 @@ public class RunTests
 		Game.Run(data, "tap StartButton", "wait 1", "quit");
 		// The first night's monsters show their names, and show them again in the next game.
 		var night = Enumerable.Repeat(new[] { "wait 1", "print" }, 40).SelectMany(l => l).ToArray();
-		string output = Game.Run(data, new[] { "print", "tap StartButton", "wait 130" }.Concat(night).Concat(new[] { "wait 60", "print", "tap GameoverOK", "tap StartButton", "wait 120" })
+		string output = Game.Run(data, new[] { "print", "tap StartButton", "wait 195" }.Concat(night).Concat(new[] { "wait 60", "print", "tap GameoverOK", "tap StartButton", "wait 100" })
 			.Concat(night).ToArray());
 		string[] Names(int from) => Enumerable.Range(from, 40).SelectMany(p => Game.Shown(output, p, "text SpawnText")).Distinct().ToArray();
 		Assert.NotEmpty(Names(2).Intersect(Names(43)));
@@ -33,7 +33,7 @@ public class RunTests
 		Assert.Contains("text StartButtonText: CONTINUE", output);
 		string score = Regex.Match(output, @"\[social\] score (\d+) ").Groups[1].Value;
 		Assert.Equal(new[] { "text GameoverScore: " + score }, Game.Shown(output, "text GameoverScore"));
-		Assert.Contains("[analytics] Dead {level=lv_1", output);
+		Assert.Contains("[analytics] Dead {level=lv_2", output);
 		Assert.Equal(new[] { "text StartButtonText: NEW GAME" }, Game.Shown(output, "text StartButtonText"));
 		Assert.Equal(new[] { "state menu" }, Game.Shown(output, "state"));
 		Assert.False(File.Exists(Path.Combine(data, "run.es2")));
@@ -68,6 +68,9 @@ public class RunTests
 			"CardTitle: Zombie", "ArmorSlotClick: EQUIP\n" })
 			Assert.Contains("text " + shown, menu);
 		Assert.Equal(before, RunState(next));
+		// A run saved before its night keeps the night's hour.
+		ShopTests.Es2(data, "run.es2", "time_seconds", 95f, "time_night", 100);
+		Assert.Contains("sound on, music NightMusic", Game.Run(data, "tap StartButton", "wait 6", "print"));
 	}
 
 	[Fact]
