@@ -448,7 +448,7 @@ public class TrapItem : ObjectEntity {
 	}
 
 	public void ReloadGun() {
-		if (outOfAmmo && gc.resource.GetResource(Resource.GOLD) >= 5) {
+		if (outOfAmmo && gc.resource.GetResource(Resource.GOLD) >= 4) {
 			gc.resource.ConsumeResource(Resource.GOLD, 4);
 			// Refills to the full ammo count from the craft table and resets the bar maximum to
 			// match.
@@ -522,7 +522,9 @@ public class TrapItem : ObjectEntity {
 
 	[ClientRpc]
 	void RpcShowFurance(bool show) {
-		GameController.instance.hud.ShowFuranceCraft(show);
+		if (!isServer) {
+			GameController.instance.hud.ShowFuranceCraft(show);
+		}
 	}
 
 	[Command]
@@ -534,7 +536,7 @@ public class TrapItem : ObjectEntity {
 
 	[ClientRpc]
 	void RpcTakeDamage(int damage, int hp) {
-		if (isLocalPlayer) {
+		if (isServer) {
 			return;
 		}
 		FastPoolManager.GetPool(Definitions.kDamageTextPoolId).FastInstantiate<DamageText>().Damage(myTransform.position, damage);

@@ -81,15 +81,15 @@ public class CraftTests
 	[Fact]
 	public void GunOutOfAmmoReloadsWithGold()
 	{
-		string data = Data(new[] { 0, 10, 0, 9, 0 }, lines: Craft(6));
+		string data = Data(new[] { 0, 10, 0, 8, 0 }, lines: Craft(6));
 		Put(data, "run.es2", "crafted", 24, 0);
 		string output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "quit");
 		Assert.Contains("trap Machine Gun hp 0 at 11.0 1.0", Game.Shown(output, 1, "trap"));
-		Assert.Equal(4, Stock(output, 1, Resource.GOLD));
-		Put(data, "run.es2", "resources", 16, 5);
+		Assert.Equal(3, Stock(output, 1, Resource.GOLD));
+		Put(data, "run.es2", "resources", 16, 4);
 		output = Game.Run(data, "tap StartButton", "tap ReloadButton5", "print", "tap ReloadButton5");
 		Assert.Contains("trap Machine Gun hp 30 at 11.0 1.0", Game.Shown(output, 1, "trap"));
-		Assert.Equal(1, Stock(output, 1, Resource.GOLD));
+		Assert.Equal(0, Stock(output, 1, Resource.GOLD));
 		Assert.Contains("no active object named ReloadButton5", output);
 	}
 
