@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -32,8 +33,9 @@ public class ItemManager : MonoBehaviour
             itemSlotGo.transform.SetParent(itemsPanel.transform, false);
             if (useOrderId)
             {
-                // Display order follows orderId rather than the array index.
-                itemSlotGo.transform.SetSiblingIndex(items[i].orderId);
+                // Display order follows orderId rather than the array index: each slot goes before
+                // the slots already built with a higher orderId.
+                itemSlotGo.transform.SetSiblingIndex(items.Take(i).Count(built => built.orderId < items[i].orderId));
             }
 			var itemSlot = itemSlotGo.GetComponent<ItemSlot>();
 			itemSlot.Init(items[i], i, locked[i]);

@@ -109,7 +109,7 @@ public class LanguageController : MonoBehaviour
         // The Latin-script languages share one font asset named "multi". The others load a font
         // named after the language code from Resources.
         string lang_fontName = (language == "fr" || language == "de" || language == "pt-BR" || language == "es" || language == "tr") ? "multi" : language;
-        currentFont = (currentLang == 0) ? englishFont : Resources.Load(lang_fontName, typeof(TMP_FontAsset)) as TMP_FontAsset;
+        currentFont = (currentLang % languages.Length == 0) ? englishFont : Resources.Load(lang_fontName, typeof(TMP_FontAsset)) as TMP_FontAsset;
 
         for (int i = 0; i < textElements.Length; i++)
         {

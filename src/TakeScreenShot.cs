@@ -21,6 +21,7 @@ public class TakeScreenShot : MonoBehaviour
     private GameObject screenshotAdds;
 
     RenderTexture texture;
+    Sprite shot;
     string savedPath;
     int width;
     int height;
@@ -113,6 +114,7 @@ public class TakeScreenShot : MonoBehaviour
         screenTexture.Apply();
 
         Texture2D resized = ScaleTexture(screenTexture, width, height);
+        Destroy(screenTexture);
         imageData = resized.EncodeToPNG();
         RenderTexture.active = null;
         texture.DiscardContents();
@@ -120,7 +122,13 @@ public class TakeScreenShot : MonoBehaviour
         savedPath = Path.Combine(Application.persistentDataPath, "screenshot.png");
         File.WriteAllBytes(savedPath, imageData);
 
-        image.sprite = Sprite.Create(resized, new Rect(0, 0, resized.width, resized.height), new Vector2(.5f, .5f), 100);
+        // The last capture's picture is released as this one takes its place.
+        if (shot != null)
+        {
+            Destroy(shot.texture);
+            Destroy(shot);
+        }
+        image.sprite = shot = Sprite.Create(resized, new Rect(0, 0, resized.width, resized.height), new Vector2(.5f, .5f), 100);
 
         // The overlay is hidden only after the capture so it appears in the picture.
         RemoveScreenshotAdds();

@@ -90,8 +90,9 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
+		public Texture2D texture;
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-			new Sprite { };
+			new Sprite { texture = texture };
 		// Host helper: a named 1x1 placeholder for art the host does not have.
 		public static Sprite Blank(string name) => new Sprite { name = name };
 	}
