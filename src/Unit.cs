@@ -12,7 +12,7 @@ using EnergyBarToolkit;
 /// </summary>
 public class Unit : ObjectEntity
 {
-	private SpriteRenderer playerSprite;
+	private SpriteRenderer sprite;
 
 	public int monsterId;
 
@@ -145,8 +145,8 @@ public class Unit : ObjectEntity
 	{
 		myTransform = transform;
 
-		playerSprite = myTransform.GetChild (0).GetComponent<SpriteRenderer>();
-		playerSprite.sortingOrder = Definitions.kUnitSort;
+		sprite = myTransform.GetChild (0).GetComponent<SpriteRenderer>();
+		sprite.sortingOrder = Definitions.kUnitSort;
 
 		barSpawner = GetComponent<EnergyBarSpawnerUGUI>();
 		myCollider = GetComponent<BoxCollider2D>();
@@ -191,9 +191,9 @@ public class Unit : ObjectEntity
 			attackable = true;
 
 		if (!attackable)
-			playerSprite.DOFade (0.3f, 0);
+			sprite.DOFade (0.3f, 0);
 		else
-			playerSprite.DOFade (1, 0);
+			sprite.DOFade (1, 0);
 
 		Direction (direction);
 
@@ -258,9 +258,9 @@ public class Unit : ObjectEntity
 		}
 
 		if (dir > 0)
-			playerSprite.flipX = false;
+			sprite.flipX = false;
 		else
-			playerSprite.flipX = true;
+			sprite.flipX = true;
 	}
 
 	private void Attack ()
@@ -501,7 +501,7 @@ public class Unit : ObjectEntity
 
 	private void Swing ()
 	{
-		playerSprite.transform.DOSpiral(0.1f, new Vector3? (Vector3.forward), SpiralMode.ExpandThenContract, 2f);
+		sprite.transform.DOSpiral(0.1f, Vector3.forward, SpiralMode.ExpandThenContract, 2f);
 	}
 
 	[ClientRpc]
@@ -510,7 +510,7 @@ public class Unit : ObjectEntity
 		if (isServer)
 			return;
 		
-		playerSprite.transform.DOSpiral(0.1f, new Vector3? (Vector3.forward), SpiralMode.ExpandThenContract, 2f);
+		sprite.transform.DOSpiral(0.1f, Vector3.forward, SpiralMode.ExpandThenContract, 2f);
 	}
 
 	private void MoveTo ()
@@ -588,7 +588,7 @@ public class Unit : ObjectEntity
 		if (other.gameObject.layer == Definitions.kLightLayer || other.gameObject.layer == Definitions.kLightWeaponLayer)
 		{
 			attackable = true;
-			playerSprite.DOFade (1, 0.5f);
+			sprite.DOFade (1, 0.5f);
 		}
 	}
 
