@@ -21,18 +21,18 @@ public class HatSlot : ItemSlot
 		for (int i = 0; i < item.properties.Length; i++)
 		{
 			
-			switch((int)item.properties[i].property)
+			switch(item.properties[i].property)
 			{
 				
-				case (int)ItemProperties.Healing:
-				case (int)ItemProperties.MaxHealth:
+				case ItemProperties.Healing:
+				case ItemProperties.MaxHealth:
 				// Healing, MaxHealth and Shield are shown as whole numbers. Other numeric stats
 				// fall to the default case and show as floats.
-				case (int)ItemProperties.Shield: textFields[i].text = GameController.instance.lang.Translate(item.properties[i].property.ToString()) + ": " + 	item.GetValue<int>(item.properties[i].property); break;
-				case (int)ItemProperties.DropGem: textFields[i].text = GameController.instance.lang.Translate("Ability: Enemies may drop gem"); break;
-				case (int)ItemProperties.ShowGhost: textFields[i].text = GameController.instance.lang.Translate("Ability: Can see ghost"); break;
-				case (int)ItemProperties.DropMoreGold: textFields[i].text = GameController.instance.lang.Translate("Ability: Enemy will drop more gold"); break;
-				case (int)ItemProperties.Regeneration: textFields[i].text = GameController.instance.lang.Translate("Ability: Will regenerate HP"); break;
+				case ItemProperties.Shield: textFields[i].text = GameController.instance.lang.Translate(item.properties[i].property.ToString()) + ": " + 	item.GetValue<int>(item.properties[i].property); break;
+				case ItemProperties.DropGem: textFields[i].text = GameController.instance.lang.Translate("Ability: Enemies may drop gem"); break;
+				case ItemProperties.ShowGhost: textFields[i].text = GameController.instance.lang.Translate("Ability: Can see ghost"); break;
+				case ItemProperties.DropMoreGold: textFields[i].text = GameController.instance.lang.Translate("Ability: Enemy will drop more gold"); break;
+				case ItemProperties.Regeneration: textFields[i].text = GameController.instance.lang.Translate("Ability: Will regenerate HP"); break;
 				default: textFields[i].text = GameController.instance.lang.Translate(item.properties[i].property.ToString()) + ": " + 	item.GetValue<float>(item.properties[i].property); break;
 			}
 			
@@ -52,13 +52,13 @@ public class HatSlot : ItemSlot
 
 	T GetValue<T>(Item item, ItemProperties property)
 	{
-		switch((int)property)
+		switch(property)
 		{
-			case (int)ItemProperties.Healing:
-			case (int)ItemProperties.MaxHealth:
+			case ItemProperties.Healing:
+			case ItemProperties.MaxHealth:
 			// The unboxing cast succeeds only when T is exactly int here, or exactly float in the
 			// default case. Any other T throws InvalidCastException.
-			case (int)ItemProperties.Shield: 	return (T)System.Convert.ChangeType(item.GetValue<int> (property), typeof(int));
+			case ItemProperties.Shield: 	return (T)System.Convert.ChangeType(item.GetValue<int> (property), typeof(int));
 			default: 							return (T)System.Convert.ChangeType(item.GetValue<float> (property), typeof(float));
 		}
 		

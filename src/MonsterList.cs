@@ -21,7 +21,7 @@ public class MonsterList : MonoBehaviour
 
         if (ES2.Exists(Definitions.kPersistSavePath + "&tag=monsterlocks"))
         {
-            bool[] locks = (bool[])ES2.LoadArray<bool>(Definitions.kPersistSavePath + "&tag=monsterlocks");
+            bool[] locks = ES2.LoadArray<bool>(Definitions.kPersistSavePath + "&tag=monsterlocks");
 
             // A save shorter than the current monster array leaves the extra monsters locked; a
             // longer save has its extra entries ignored.

@@ -151,7 +151,7 @@ public class ResourceManager : MonoBehaviour
         resourceCountText[(int)re].text = "" + resources[(int)re];
         // Reaching 1000 WOOD unlocks special 5. The IsUnlocked check keeps the message from
         // repeating.
-        if ((int)re == (int)Resource.WOOD && resources[(int)re] >= 1000 && !GameController.instance.specialManager.IsUnlocked(5))
+        if (re == Resource.WOOD && resources[(int)re] >= 1000 && !GameController.instance.specialManager.IsUnlocked(5))
         {
             GameController.instance.hud.ShowMessageBox("You just unlocked an item!");
             GameController.instance.specialManager.Unlock(5);

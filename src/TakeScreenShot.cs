@@ -143,7 +143,7 @@ public class TakeScreenShot : MonoBehaviour
         float incY = (1.0f / (float)source.height) * ((float)source.height / (float)targetHeight);
         for (int px = 0; px < rpixels.Length; px++) {
             // Row-major index: px % width is the column and px / width the row.
-            rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth), incY * ((float)Mathf.Floor(px / targetWidth)));
+            rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth), incY * Mathf.Floor(px / targetWidth));
         }
         result.SetPixels(rpixels, 0);
         result.Apply();
