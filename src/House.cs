@@ -170,7 +170,6 @@ public class House : MonoBehaviour {
 				// below the last. The button appears only when the player can afford it.
 				if (GameController.instance.resource.Coins >= coinsReq[currentStage])
 				{
-					PlayerController player = other.GetComponent<PlayerController>();
 					UpdateHouse();
 					upgradeButton.SetActive(true);
 				}
@@ -184,8 +183,6 @@ public class House : MonoBehaviour {
 		{
 			if (other.gameObject.layer == Definitions.kPlayerLayer)
 			{
-				
-				PlayerController player = other.GetComponent<PlayerController>();
 				upgradeButton.SetActive(false);
 			}
 		}

@@ -18,11 +18,7 @@ public class NetworkPlayerController : PlayerController
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool syncVar = false;
-
-        syncVar |= base.OnSerialize(writer, forceAll);
-
-        return syncVar;
+        return base.OnSerialize(writer, forceAll);
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -21,9 +21,7 @@ public class ObjectEntity : NetworkBehaviour
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool dirty = false;
-
-        return dirty;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)
