@@ -103,7 +103,7 @@ public class TimeController : MonoBehaviour
 
         Vector3 rotateToHour = handleTrans.rotation.eulerAngles;
         int hours = Mathf.FloorToInt(seconds / Definitions.kOneHourInSecs);
-        handleTrans.DORotate(rotateToHour - new Vector3(0, 0, 15 * hours), 0.05f, RotateMode.Fast);
+        handleTrans.DORotate(rotateToHour - handleHour * hours, 0.05f, RotateMode.Fast);
 
         if (seconds > nightHour)
         {
