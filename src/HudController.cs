@@ -67,7 +67,7 @@ public class HudController : MonoBehaviour {
 	/// <summary>
 	/// One cached two-second wait, reused by every HideSpawnText run.
 	/// </summary>
-	WaitForSeconds two = new WaitForSeconds(2);
+	WaitForSeconds twoSeconds = new WaitForSeconds(2);
 
 	void Awake()
 	{
@@ -409,7 +409,7 @@ public class HudController : MonoBehaviour {
 		// Setting the flag first makes SpawnText queue new names until this one has shown for two
 		// seconds.
 		spawnTextShown = true;
-		yield return two;
+		yield return twoSeconds;
 		spawnTextShown = false;
 		if (spawnNames.Count > 0)
 		{

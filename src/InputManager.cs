@@ -30,7 +30,7 @@ public class InputManager : MonoBehaviour {
     void LateUpdate()
     {
         
-        Phone2();
+        HandleTouch();
 
 		HandleMouse();
 
@@ -62,7 +62,7 @@ public class InputManager : MonoBehaviour {
 		}
 	}
 
-	void Phone2()
+	void HandleTouch()
 	{
 		if (Input.touchCount > 0)
 		{
@@ -117,44 +117,44 @@ public class InputManager : MonoBehaviour {
 									
 									// Cardinal axes have length 1, so a dot product above 0.906
 									// means within about 25 degrees of the axis.
-									if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.Up) > 0.906f)
+									if (Vector2.Dot(m_MoveDirection, CardinalDirections.Up) > 0.906f)
 									{
 										Move (0,1);
 
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.Down) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.Down) > 0.906f)
 									{
 
 										Move (0,-1);
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.Left) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.Left) > 0.906f)
 									{
 										Move (-1,0);
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.Right) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.Right) > 0.906f)
 									{
 										Move (1,0);
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.UpRight) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.UpRight) > 0.906f)
 									{
 										Move (1,1);
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.UpLeft) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.UpLeft) > 0.906f)
 									{
 										Move (-1,1);
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.DownLeft) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.DownLeft) > 0.906f)
 									{
 										Move (-1,-1);
 										return;
 									}
-									else if (Vector2.Dot(m_MoveDirection, GetCardinalDirections.DownRight) > 0.906f)
+									else if (Vector2.Dot(m_MoveDirection, CardinalDirections.DownRight) > 0.906f)
 									{
 										Move (1,-1);
 										return;
@@ -200,7 +200,7 @@ public class InputManager : MonoBehaviour {
     /// <summary>
     /// The diagonal vectors are not normalised, which widens their dot-product cones.
     /// </summary>
-    private class GetCardinalDirections
+    private class CardinalDirections
     {
         public static readonly Vector2 Up = new Vector2(0, 1);
         public static readonly Vector2 Down = new Vector2(0, -1);

@@ -5,7 +5,7 @@ using TMPro;
 public class LanguageController : MonoBehaviour
 {
     private TextMeshProUGUI[] textElements;
-    private TextMeshPro[] textElements2;
+    private TextMeshPro[] worldTextElements;
     /// <summary>
     /// The index into this array is what gets saved. Index 0 is English and uses the captured
     /// original font.
@@ -15,7 +15,7 @@ public class LanguageController : MonoBehaviour
     string language = "en";
     private int currentLang;
     private string[] keyArray;
-    private string[] keyArray2;
+    private string[] worldKeyArray;
 
     TMP_FontAsset englishFont;
     TMP_FontAsset currentFont;
@@ -51,15 +51,15 @@ public class LanguageController : MonoBehaviour
                 keyArray[i] = textElements[i].text;
             }
 
-            textElements2 = Resources.FindObjectsOfTypeAll<TextMeshPro>();
-            keyArray2 = new string[textElements2.Length];
-            for (int i = 0; i < textElements2.Length; i++)
+            worldTextElements = Resources.FindObjectsOfTypeAll<TextMeshPro>();
+            worldKeyArray = new string[worldTextElements.Length];
+            for (int i = 0; i < worldTextElements.Length; i++)
             {
                 if (englishFont == null)
                 {
-                    englishFont = textElements2[i].font;
+                    englishFont = worldTextElements[i].font;
                 }
-                keyArray2[i] = textElements2[i].text;
+                worldKeyArray[i] = worldTextElements[i].text;
             }
         }
 
@@ -104,7 +104,7 @@ public class LanguageController : MonoBehaviour
 			return;
 		}
 
-        string _key;
+        string translation;
 
         // The Latin-script languages share one font asset named "multi". The others load a font
         // named after the language code from Resources.
@@ -113,12 +113,12 @@ public class LanguageController : MonoBehaviour
 
         for (int i = 0; i < textElements.Length; i++)
         {
-            _key = lang.GetTextValue(keyArray[i]);
+            translation = lang.GetTextValue(keyArray[i]);
 			// These two texts always keep the English font, and they keep their current text when
 			// no translation exists.
 			textElements[i].font = (keyArray[i] == "000" || keyArray[i] == "Pixel Survival Game") ? englishFont : currentFont;
 
-            if (_key == null)
+            if (translation == null)
             {
                 if (keyArray[i] != "000" && keyArray[i] != "Pixel Survival Game")
                 {
@@ -127,19 +127,19 @@ public class LanguageController : MonoBehaviour
             }
             else
             {
-                textElements[i].text = _key;
+                textElements[i].text = translation;
             }       
         }
 
-        for (int i = 0; i < textElements2.Length; i++)
+        for (int i = 0; i < worldTextElements.Length; i++)
         {
-            _key = lang.GetTextValue(keyArray2[i]);
+            translation = lang.GetTextValue(worldKeyArray[i]);
             // World-space texts always get the current font. Untranslated ones keep their current
             // text.
-            textElements2[i].font = currentFont;
-            if (_key != null)
+            worldTextElements[i].font = currentFont;
+            if (translation != null)
             {
-                textElements2[i].text = _key;
+                worldTextElements[i].text = translation;
             }
         }
     }
