@@ -1,4 +1,4 @@
-// Jobs 8 to 10 (craft traps, upgrades, the house) played through the example host, from run saves the game wrote.
+// Crafting traps, upgrades and the house played through the example host, from run saves the game wrote.
 using Xunit;
 
 public class CraftTests

@@ -1,4 +1,4 @@
-// The world's jobs played through the host (moving, harvest, day and night, monsters, combat) and the
+// The world played through the host (moving, harvest, day and night, monsters, combat) and the
 // rules under them: the night hours, the eight swipe directions, the bosses' specials, the ghost rule.
 using System.Globalization;
 using System.Reflection;
