@@ -26,6 +26,9 @@ public static class InProcess
 		return GameController.instance;
 	}
 
+	/// <summary>The scene's object of that name, shown or hidden.</summary>
+	public static GameObject Named(string name) => Resources.FindObjectsOfTypeAll<Transform>().First(t => t.name == name).gameObject;
+
 	public static void Frames(float seconds)
 	{
 		for (float t = 0; t < seconds; t += 0.02f)

@@ -92,14 +92,13 @@ public class NetworkRulesTests
 		other.CreateMatch("Ann", 1, true, "", r => full = r.networkId);
 		int coins = gc.resource.Coins;
 		gc.resource.AddCoin(ServerCheck.onlineCost);
-		GameObject Shown(string name) => Resources.FindObjectsOfTypeAll<Transform>().First(t => t.name == name).gameObject;
 		try
 		{
 			net.PlayOnlineGame();
-			Assert.True(Shown("Finding").activeSelf);
+			Assert.True(InProcess.Named("Finding").activeSelf);
 			net.RefreshMatches();
-			Assert.True(Shown("PlayOnline").activeSelf);
-			Assert.False(Shown("Finding").activeSelf);
+			Assert.True(InProcess.Named("PlayOnline").activeSelf);
+			Assert.False(InProcess.Named("Finding").activeSelf);
 		}
 		finally
 		{

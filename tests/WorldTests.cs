@@ -199,10 +199,10 @@ public class WorldTests
 		InProcess.Frames(104);
 		try
 		{
-			Assert.Equal(210, UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "ClockHandle").gameObject.transform.eulerAngles.z, 1f);
-			Assert.All(new[] { "Background", "Mountains", "Hills", "Trees" }, n => Assert.Equal(0.25f, UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == n).gameObject.GetComponent<SpriteRenderer>().color.r, 0.01f));
+			Assert.Equal(210, InProcess.Named("ClockHandle").transform.eulerAngles.z, 1f);
+			Assert.All(new[] { "Background", "Mountains", "Hills", "Trees" }, n => Assert.Equal(0.25f, InProcess.Named(n).GetComponent<SpriteRenderer>().color.r, 0.01f));
 			Assert.Equal(65, Camera.main.GetComponent<Colorful.FastVignette>().Darkness);
-			var night = UnityEngine.Object.FindObjectsOfType<Transform>().First(t => t.name == "NightMusic").gameObject.GetComponent<InMusicGroup>();
+			var night = InProcess.Named("NightMusic").GetComponent<InMusicGroup>();
 			Assert.True(InAudio.Music.IsPlaying(night));
 			// A second call for the night, as a joining player's sync makes, keeps the night music.
 			gc.sound.NightTimeMusic(true);
